@@ -157,10 +157,10 @@ public class CellsRenderer
     class VistorGenerateNumberdCellHelper {
         static Dictionary<BBSCellType, GameObject> _type_to_cell_data = new Dictionary<BBSCellType, GameObject>() {
             {BBSCellType.BRICK , DataCenter.Instance.CellGameObjDict[CellsItemType.BRICK]},
-            {BBSCellType.TRTL , DataCenter.Instance.CellGameObjDict[CellsItemType.TRTL]},
-            {BBSCellType.TRTR , DataCenter.Instance.CellGameObjDict[CellsItemType.TRTR]},
-            {BBSCellType.TRBL , DataCenter.Instance.CellGameObjDict[CellsItemType.TRBL]},
-            {BBSCellType.TRBR , DataCenter.Instance.CellGameObjDict[CellsItemType.TRBR]},
+            {BBSCellType.TRIANGLE_LT , DataCenter.Instance.CellGameObjDict[CellsItemType.TRTL]},
+            {BBSCellType.TRIANGLE_RT , DataCenter.Instance.CellGameObjDict[CellsItemType.TRTR]},
+            {BBSCellType.TRIANGLE_LB , DataCenter.Instance.CellGameObjDict[CellsItemType.TRBL]},
+            {BBSCellType.TRIANGLE_RB , DataCenter.Instance.CellGameObjDict[CellsItemType.TRBR]},
             {BBSCellType.MORE_BALLS , DataCenter.Instance.CellGameObjDict[CellsItemType.MORE_BALLS]},
         };
         public static GameObject createGameObjectAndAddIt(Transform parent , BBSCellType type , BBSNumberedLevelCell data , CellsMatrix cell_mat , int row_idx , int col_idx) {
@@ -170,10 +170,10 @@ public class CellsRenderer
             ICellMatrix cell_mat_item = null;
             switch (type) {
                 case BBSCellType.BRICK:
-                case BBSCellType.TRTL:
-                case BBSCellType.TRTR:
-                case BBSCellType.TRBL:
-                case BBSCellType.TRBR: {
+                case BBSCellType.TRIANGLE_LT:
+                case BBSCellType.TRIANGLE_RT:
+                case BBSCellType.TRIANGLE_LB:
+                case BBSCellType.TRIANGLE_RB: {
                         var mb_number = template.GetComponent<IMBNumberedCell>();
                         cell_mat_item = new NumberdCellItem(row_idx, col_idx, template, mb_number, data.number);
                     }

@@ -4,7 +4,7 @@ using UnityEngine;
 /// Hit handlers, chosen by cell kind and by whether the contact was a physics collision or a
 /// trigger.
 /// </summary>
-interface IBallHitStrategy
+public interface IBallHitStrategy
 {
     void Hit(int row_idx, int col_idx, MBNumberedBlock mBNumberedBlock, Collision collision);
     void Hit(int row_idx, int col_idx, MBNumberedTri mBNumberedBlock, Collision collision);
@@ -12,6 +12,7 @@ interface IBallHitStrategy
     void Hit(int row_idx, int col_idx, MBNumberedTri mBNumberedBlock, Collider collider);
     void Hit(int row_idx, int col_idx, MBNumberedBlock mBNumberedBlock, Collider collider);
     void Hit(int row_idx, int col_idx, MBMoreBalls mBNumberedBlock, Collider collider);
+    void Hit(int row_idx, int col_idx, MBMoreBalls mBNumberedBlock, Collision collision);
 
     void Hit(int row_idx, int col_idx, MBLaser mBLaser, Collision collision);
     void Hit(int row_idx, int col_idx, MBLaser mBLaser, Collider collider);

@@ -165,8 +165,8 @@ public class MBLBCell : MonoBehaviour
 
             if(type==CellsItemType.LASER)
             {
-                // For a laser the count picks the direction: 1 is left, any other value is right.
-                obj.GetComponent<MBLaser>().UpdateDirection(count==1 ?MBLaser.Direction.Left:MBLaser.Direction.Right);
+                // For a laser the count picks the direction: 1 is vertical, any other value is horizontal.
+                obj.GetComponent<MBLaser>().UpdateDirection(count==1 ?MBLaser.Direction.VERTICAL:MBLaser.Direction.HORIZONTAL);
             }
             else if(DataCenter.Instance.isNumberedCell(type))
             {

@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// Sets up a cell view from its matrix entry, with one overload for each cell kind.
 /// </summary>
-interface ICellInitStartegy
+public interface ICellInitStartegy
 {
     void Init(int row_idx, int col_idx, MBNumberedBlock mBNumberedBlock);
     void Init(int row_idx, int col_idx, MBNumberedTri mBNumberedBlock);

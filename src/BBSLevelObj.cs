@@ -1,0 +1,7 @@
+/// <summary>
+/// A level's objective.
+/// </summary>
+public enum BBSLevelObj
+{
+	CLEAR_LEVEL
+}

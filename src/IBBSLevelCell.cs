@@ -1,0 +1,7 @@
+/// <summary>
+/// A cell stored in a level file.
+/// </summary>
+public interface IBBSLevelCell
+{
+	void Accept(IBBSCellVisitor visitor);
+}

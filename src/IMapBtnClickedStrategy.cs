@@ -1,0 +1,4 @@
+public interface IMapBtnClickedStrategy
+{
+    void MapBtnClicked(int level_idx);
+}

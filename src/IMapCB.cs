@@ -1,0 +1,4 @@
+public interface IMapCB
+{
+    void ButtonClicked(int level_idx);
+}

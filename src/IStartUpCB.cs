@@ -1,0 +1,4 @@
+public interface IStartUpCB
+{
+    void Finish();
+}
