@@ -273,6 +273,11 @@ public static class GameHost
             Console.WriteLine("no object " + path);
             return;
         }
+        if (target != null && !target.activeInHierarchy && !new[] { "show", "type", "pick", "call" }.Contains(words[0]))
+        {
+            Console.WriteLine(path + " is inactive");
+            return;
+        }
         var frames = 1;
         switch (words[0])
         {
@@ -405,7 +410,13 @@ public static class GameHost
         if (renderer != null)
         {
             var sprite = renderer as SpriteRenderer;
-            line += !renderer.enabled ? " hidden" : " shown " + (sprite != null ? sprite.color : renderer.material.color);
+            var laser_line = renderer as LineRenderer;
+            line += !renderer.enabled ? " hidden" : " shown " + (sprite != null ? sprite.color : laser_line != null ? laser_line.startColor : renderer.material.color);
+        }
+        var mesh = go.GetComponent<MeshFilter>();
+        if (mesh != null)
+        {
+            line += " mesh " + string.Join(" ", mesh.mesh.vertices);
         }
         var particles = go.GetComponent<ParticleSystem>();
         if (particles != null && particles.IsAlive())

@@ -80,9 +80,8 @@ public class LBCellsCollection
                         // Row and column are cast to byte, so indices above 255 wrap around.
                         lzCell.row = (byte)row_idx;
                         lzCell.col = (byte)col_idx;
-                        // The vertical flag is always saved as false, even though loading reads
-                        // is_ver into Text as 1 or 0.
-                        lzCell.is_ver = false;
+                        // A count of 1 is vertical, as loading reads is_ver back into Text.
+                        lzCell.is_ver = cell_data.Text == 1;
                     }                    
                     else if (cell_data.Type == CellsItemType.PINGPONG)
                     {
