@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// Runs the game through the host as a player would: its scenes, prefabs, frame loop and commands.
+/// The game keeps static state, so tests run one at a time; saved progress goes to a folder of
+/// the test run's own, removed at the end.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    static readonly string _prefs = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+    readonly TextWriter _console = Console.Out;
+    protected readonly StringWriter Output = new StringWriter();
+
+    static GameTest()
+    {
+        PlayerPrefs.Folder = _prefs;
+        AppDomain.CurrentDomain.ProcessExit += (sender, args) =>
+        {
+            if (Directory.Exists(_prefs))
+            {
+                Directory.Delete(_prefs, true);
+            }
+        };
+    }
+
+    protected GameTest()
+    {
+        Console.SetOut(Output);
+    }
+
+    /// <summary>
+    /// Starts a run in SCENE with PROGRESS levels won.
+    /// </summary>
+    protected void Start(string scene = GameHost.START_UP, int progress = 0)
+    {
+        UserData.Instance.HightestAvailableLevel = progress;
+        GameHost.Start(scene);
+    }
+
+    protected void Run(params string[] commands)
+    {
+        foreach (var command in commands)
+        {
+            GameHost.Run(command);
+        }
+    }
+
+    protected GameObject Find(string path)
+    {
+        return GameHost.Find(path);
+    }
+
+    protected string Text(string path)
+    {
+        return Find(path).GetComponent<TextMesh>().text;
+    }
+
+    /// <summary>
+    /// What the game printed since the last call.
+    /// </summary>
+    protected string Printed()
+    {
+        var text = Output.ToString();
+        Output.GetStringBuilder().Clear();
+        return text;
+    }
+
+    public void Dispose()
+    {
+        Console.SetOut(_console);
+    }
+}
