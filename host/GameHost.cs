@@ -72,21 +72,30 @@ public static class GameHost
     }
 
     /// <summary>
+    /// What Unity has before any script runs: the screen, the resources and the prefabs.
+    /// </summary>
+    public static void Prepare()
+    {
+        if (_prefabs_made)
+        {
+            return;
+        }
+        _prefabs_made = true;
+        Root = FindRoot();
+        Resources.Folder = Path.Combine(Root, "src", "Resources");
+        Screen.SetResolution(1080, 1920, true);
+        _makePrefabs();
+        SceneManager.sceneLoaded += (loaded, mode) => _build(loaded.name);
+    }
+
+    /// <summary>
     /// A new run: drops what an earlier run in this process left, then opens the scene.
     /// </summary>
     public static void Start(string scene)
     {
-        Root = FindRoot();
-        Resources.Folder = Path.Combine(Root, "src", "Resources");
-        Screen.SetResolution(1080, 1920, true);
+        Prepare();
         Engine.Reset();
         DOTween.KillAll();
-        if (!_prefabs_made)
-        {
-            _prefabs_made = true;
-            _makePrefabs();
-            SceneManager.sceneLoaded += (loaded, mode) => _build(loaded.name);
-        }
         Console.WriteLine("scene: " + scene);
         _build(scene);
     }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 /// <summary>
@@ -13,9 +14,14 @@ public abstract class GameTest : IDisposable
     readonly TextWriter _console = Console.Out;
     protected readonly StringWriter Output = new StringWriter();
 
-    static GameTest()
+    /// <summary>
+    /// The prefabs are there before the game's first class loads, as in Unity.
+    /// </summary>
+    [ModuleInitializer]
+    internal static void Prepare()
     {
         PlayerPrefs.Folder = _prefs;
+        GameHost.Prepare();
         AppDomain.CurrentDomain.ProcessExit += (sender, args) =>
         {
             if (Directory.Exists(_prefs))

@@ -255,17 +255,24 @@ namespace UnityEngine
             var source = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<Object, Object>();
             _cloning = true;
-            var copy = _cloneTree(source, map);
-            copy.name = source.name + "(Clone)";
-            copy.transform.SetParent(parent, false);
-            foreach (var pair in map.ToList())
+            GameObject copy;
+            try
             {
-                if (pair.Key is Component from && !(from is Transform))
+                copy = _cloneTree(source, map);
+                copy.name = source.name + "(Clone)";
+                copy.transform.SetParent(parent, false);
+                foreach (var pair in map.ToList())
                 {
-                    _copyFields(from, (Component)pair.Value, map);
+                    if (pair.Key is Component from && !(from is Transform))
+                    {
+                        _copyFields(from, (Component)pair.Value, map);
+                    }
                 }
             }
-            _cloning = false;
+            finally
+            {
+                _cloning = false;
+            }
             AwakeTree(copy);
             return map[original];
         }

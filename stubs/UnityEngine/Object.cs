@@ -15,7 +15,27 @@ namespace UnityEngine
 
     public class Object
     {
-        public string name { get; set; }
+        string _name;
+
+        /// <summary>
+        /// A component's name is its object's.
+        /// </summary>
+        public string name
+        {
+            get { return this is Component c && c.gameObject != null ? c.gameObject.name : _name; }
+            set
+            {
+                if (this is Component c && c.gameObject != null)
+                {
+                    c.gameObject.name = value;
+                }
+                else
+                {
+                    _name = value;
+                }
+            }
+        }
+
         public HideFlags hideFlags { get; set; }
         internal bool _destroyed;
 
