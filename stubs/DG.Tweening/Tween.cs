@@ -19,7 +19,7 @@ namespace DG.Tweening
         internal bool isComplete;
         // Time played so far; used only for a top-level tween.
         internal float elapsed;
-        private int _loopIndex;
+        private int _loop_index;
 
         internal Tween(Ease defaultEase)
         {
@@ -52,7 +52,7 @@ namespace DG.Tweening
                 return;
             }
             isComplete = false;
-            _loopIndex = 0;
+            _loop_index = 0;
             if (isStarted)
             {
                 RewindContent();
@@ -72,18 +72,18 @@ namespace DG.Tweening
                 Startup();
             }
             float d = Duration;
-            while (!isKilled && d > 0f && (loops < 0 || _loopIndex < loops - 1) && time >= (_loopIndex + 1) * d)
+            while (!isKilled && d > 0f && (loops < 0 || _loop_index < loops - 1) && time >= (_loop_index + 1) * d)
             {
                 Apply(d);
                 RewindContent();
-                _loopIndex++;
+                _loop_index++;
             }
             if (isKilled)
             {
                 return;
             }
             bool done = loops >= 0 && (d <= 0f || time >= d * loops);
-            Apply(done ? d : Math.Max(0f, Math.Min(d, time - _loopIndex * d)));
+            Apply(done ? d : Math.Max(0f, Math.Min(d, time - _loop_index * d)));
             if (done && !isKilled)
             {
                 isComplete = true;
@@ -99,7 +99,7 @@ namespace DG.Tweening
         {
             if (loops < 0)
             {
-                loops = _loopIndex + 1;
+                loops = _loop_index + 1;
             }
             GotoTime(FullDuration);
         }
@@ -162,7 +162,7 @@ namespace DG.Tweening
         private readonly List<float> _starts = new List<float>();
         private readonly List<float> _ends = new List<float>();
         private float _duration;
-        private float _lastStart;
+        private float _last_start;
 
         internal Sequence() : base(Ease.Linear)
         {
@@ -175,7 +175,7 @@ namespace DG.Tweening
 
         internal float LastStart
         {
-            get { return _lastStart; }
+            get { return _last_start; }
         }
 
         // Puts a tween on this timeline; from now on it plays only as part of the sequence.
@@ -192,7 +192,7 @@ namespace DG.Tweening
             _items.Add(tween);
             _starts.Add(start);
             _ends.Add(end);
-            _lastStart = start;
+            _last_start = start;
             _duration = Math.Max(_duration, end);
         }
 

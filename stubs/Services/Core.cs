@@ -9,7 +9,7 @@ namespace Core
     {
         public static AdMobManager Instance = new AdMobManager();
 
-        private const int BannerHeight = 150;
+        private const int BANNER_HEIGHT = 150;
         private Action _inter_closed_action;
 
         public void Init()
@@ -20,12 +20,12 @@ namespace Core
         // Banner size in screen pixels: the full screen width by 150.
         public Vector2 GetBunnerSize()
         {
-            return new Vector2(Screen.width, BannerHeight);
+            return new Vector2(Screen.width, BANNER_HEIGHT);
         }
 
         public void ShowBunner()
         {
-            Console.WriteLine("ads: banner shown (" + Screen.width + "x" + BannerHeight + ")");
+            Console.WriteLine("ads: banner shown (" + Screen.width + "x" + BANNER_HEIGHT + ")");
         }
 
         // The interstitial "closes" at once, so the closed action runs straight away.

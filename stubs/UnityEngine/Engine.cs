@@ -207,7 +207,7 @@ namespace UnityEngine
                 {
                     _destroyTree(root);
                 }
-                Time._timeSinceLevelLoad = 0;
+                Time._time_since_level_load = 0;
                 SceneManager._loaded(scene);
             }
         }

@@ -13,20 +13,20 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        internal static float _timeSinceLevelLoad;
+        internal static float _time_since_level_load;
 
-        public static float timeSinceLevelLoad { get { return _timeSinceLevelLoad; } }
+        public static float timeSinceLevelLoad { get { return _time_since_level_load; } }
 
         internal static void _advance(float real)
         {
             deltaTime = real * timeScale;
             time += deltaTime;
-            _timeSinceLevelLoad += deltaTime;
+            _time_since_level_load += deltaTime;
         }
 
         internal static void _reset()
         {
-            deltaTime = time = _timeSinceLevelLoad = 0;
+            deltaTime = time = _time_since_level_load = 0;
             timeScale = 1f;
         }
     }
