@@ -282,6 +282,11 @@ public static class GameHost
             Console.WriteLine("no object " + path);
             return;
         }
+        if ((words[0] == "hit" || words[0] == "touch") && (words.Length < 3 || Find(words[2]) == null))
+        {
+            Console.WriteLine("no object " + (words.Length < 3 ? "to touch with" : words[2]));
+            return;
+        }
         if (target != null && !target.activeInHierarchy && !new[] { "show", "type", "pick", "call" }.Contains(words[0]))
         {
             Console.WriteLine(path + " is inactive");
@@ -335,8 +340,7 @@ public static class GameHost
                 target.GetComponent<Dropdown>().value = int.Parse(words[2]);
                 break;
             case "call":
-                var script = target.GetComponent<MonoBehaviour>();
-                script.GetType().GetMethod(words[2]).Invoke(script, null);
+                target.SendMessage(words[2]);
                 break;
             default:
                 Console.WriteLine("unknown command " + words[0]);
