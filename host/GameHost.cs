@@ -276,8 +276,9 @@ public static class GameHost
             return;
         }
         var path = words.Length > 1 ? words[1] : null;
-        var target = path == null || words[0] == "frames" || words[0] == "mouse" || words[0] == "key" || words[0] == "wheel" ? null : Find(path);
-        if (path != null && target == null && !new[] { "frames", "mouse", "key", "wheel" }.Contains(words[0]))
+        var names_object = path != null && !new[] { "frames", "mouse", "key", "wheel" }.Contains(words[0]);
+        var target = names_object ? Find(path) : null;
+        if (names_object && target == null)
         {
             Console.WriteLine("no object " + path);
             return;

@@ -53,6 +53,29 @@ public abstract class GameTest : IDisposable
         }
     }
 
+    /// <summary>
+    /// Aims straight up and releases.
+    /// </summary>
+    protected void Shoot()
+    {
+        Run("mouse 540 1500", "down game_board/target_surface", "up game_board/target_surface");
+    }
+
+    protected void Land(string ball = "game_board/regular(Clone)")
+    {
+        Run("hit game_board/bottom_wall " + ball, "frames 130");
+    }
+
+    /// <summary>
+    /// Sets the level builder's cell at ROW, COL as a player does: pointer on it, Space, pick,
+    /// type, Return.
+    /// </summary>
+    protected void SetCell(int row, int col, CellsItemType type, int count)
+    {
+        var cell = "level_builder/cells_container/cell(Clone)#" + (row * 7 + col + 1);
+        Run("enter " + cell, "key Space", "pick " + cell + "/editable/dropDown " + (int)type, "type " + cell + "/editable/text " + count, "key Return", "exit " + cell);
+    }
+
     protected GameObject Find(string path)
     {
         return GameHost.Find(path);

@@ -32,25 +32,6 @@ public class JobTests : GameTest
         Run("frames 70");
     }
 
-    void Shoot()
-    {
-        Run("mouse 540 1500", "down game_board/target_surface", "up game_board/target_surface");
-    }
-
-    void Land(string ball = BALL)
-    {
-        Run("hit game_board/bottom_wall " + ball, "frames 130");
-    }
-
-    /// <summary>
-    /// Sets builder cell K as a player does: pointer on it, Space, pick, type, Return.
-    /// </summary>
-    void SetCell(int k, int option, string count)
-    {
-        var cell = CELL + k;
-        Run("enter " + cell, "key Space", "pick " + cell + "/editable/dropDown " + option, "type " + cell + "/editable/text " + count, "key Return", "exit " + cell);
-    }
-
     T Board<T>(string field)
     {
         return (T)typeof(GameBoardMB).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Find("game_board").GetComponent<GameBoardMB>());
@@ -395,7 +376,7 @@ public class JobTests : GameTest
         Assert.False(Find(CELL + "1/editable").activeSelf);
         Assert.Equal("5", Text(CELL + "1/dynamic_cell/numbered_block(Clone)/skillText"));
         Assert.Equal(NumberedBlockColor.get(5), BrickColor(CELL + "1/dynamic_cell/numbered_block(Clone)"));
-        SetCell(2, 7, "1");
+        SetCell(0, 1, CellsItemType.LASER, 1);
         var laser = Find(CELL + "2/dynamic_cell/laser(Clone)").GetComponent<MBLaser>();
         Assert.Equal(MBLaser.Direction.VERTICAL, typeof(MBLaser).GetField("_direction", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(laser));
 
@@ -421,7 +402,7 @@ public class JobTests : GameTest
             Start("level_builder");
             Run("frames 1");
             Find("level_builder").GetComponent<MBLBMain>().LevelsPath = folder;
-            SetCell(9, 2, "4");
+            SetCell(1, 1, CellsItemType.TRTL, 4);
             Run("type level_builder/level_input x", "type level_builder/moves 4", "call level_builder Save");
             Assert.Contains("ERROR: The levels index incorrect, value:x", Printed());
             Run("type level_builder/level_input 7", "type level_builder/moves y", "call level_builder Save");
@@ -457,14 +438,14 @@ public class JobTests : GameTest
     {
         Start("level_builder");
         Run("frames 1");
-        SetCell(1, 1, "2");
+        SetCell(0, 0, CellsItemType.BRICK, 2);
         Run("type level_builder/moves 2", "call level_builder Play", "frames 70");
         Assert.Equal("2", Text("game_bar/moves_number"));
         Run("key Escape");
         Assert.Contains("scene: level_builder", Printed());
 
         Run("frames 1");
-        SetCell(1, 1, "2");
+        SetCell(0, 0, CellsItemType.BRICK, 2);
         Run("type level_builder/moves 2", "call level_builder Play", "frames 70");
         Shoot();
         Printed();

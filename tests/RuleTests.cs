@@ -243,21 +243,9 @@ public abstract class BoardRuleTest : GameTest
         Run("frames 1");
         foreach (var cell in cells)
         {
-            var path = "level_builder/cells_container/cell(Clone)#" + (cell.Row * 7 + cell.Col + 1);
-            Run("enter " + path, "key Space", "pick " + path + "/editable/dropDown " + (int)cell.Type,
-                "type " + path + "/editable/text " + cell.Count, "key Return", "exit " + path);
+            SetCell(cell.Row, cell.Col, cell.Type, cell.Count);
         }
         Run("type level_builder/moves " + moves, "call level_builder Play", "frames 70");
-    }
-
-    protected void Shoot()
-    {
-        Run("mouse 540 1500", "down game_board/target_surface", "up game_board/target_surface", "frames 5");
-    }
-
-    protected void Land()
-    {
-        Run("hit game_board/bottom_wall " + Ball, "frames 130");
     }
 }
 
