@@ -420,6 +420,11 @@ public static class GameHost
         {
             line += " text \"" + text.text + "\" " + text.color;
         }
+        var body = go.GetComponent<Rigidbody>();
+        if (body != null && !body.isKinematic)
+        {
+            line += " moving " + body.velocity;
+        }
         var renderer = go.GetComponent<Renderer>();
         if (renderer != null)
         {

@@ -142,16 +142,17 @@ public class JobTests : GameTest
     public void AimingShowsTheLineAndReleaseSpendsAMoveAndFiresTheBallsApart()
     {
         OpenLevel(1);
-        Run("mouse 540 1500", "down game_board/target_surface", "drag game_board/target_surface");
+        Run("mouse 200 1400", "down game_board/target_surface", "drag game_board/target_surface");
         Assert.True(Find("game_board/target_surface/ball_indactor").GetComponent<Renderer>().enabled);
         Run("up game_board/target_surface");
         Assert.False(Find("game_board/target_surface/line_path").GetComponent<Renderer>().enabled);
         Assert.Equal("5", Text("game_bar/moves_number"));
-        Assert.True(Find(BALL).GetComponent<Rigidbody>().velocity.y > 0);
+        Assert.True(Find(BALL).GetComponent<Rigidbody>().velocity.x < 0);
         Run("touch " + ROW_0 + "more_balls(Clone) " + BALL);
         Land();
 
         Shoot();
+        Assert.Equal(0, Find(BALL).GetComponent<Rigidbody>().velocity.x);
         Assert.Equal(0, Find(BALL + "#2").GetComponent<Rigidbody>().velocity.y);
         Run("frames 7");
         Assert.True(Find(BALL + "#2").GetComponent<Rigidbody>().velocity.y > 0);

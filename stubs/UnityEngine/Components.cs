@@ -189,12 +189,27 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Keeps its velocity; nothing moves by itself.
+    /// Keeps its velocity; nothing moves by itself. Made kinematic, it stops, as in Unity.
     /// </summary>
     public class Rigidbody : Component
     {
+        bool _is_kinematic;
+
         public Vector3 velocity { get; set; }
-        public bool isKinematic { get; set; }
+
+        public bool isKinematic
+        {
+            get { return _is_kinematic; }
+            set
+            {
+                _is_kinematic = value;
+                if (value)
+                {
+                    velocity = Vector3.zero;
+                }
+            }
+        }
+
         public bool useGravity { get; set; } = true;
         public float mass { get; set; } = 1f;
 
