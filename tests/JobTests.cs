@@ -147,6 +147,7 @@ public class JobTests : GameTest
         Run("up game_board/target_surface");
         Assert.False(Find("game_board/target_surface/line_path").GetComponent<Renderer>().enabled);
         Assert.Equal("5", Text("game_bar/moves_number"));
+        Assert.True(Find(BALL).GetComponent<Rigidbody>().velocity.y > 0);
         Assert.True(Find(BALL).GetComponent<Rigidbody>().velocity.x < 0);
         Run("touch " + ROW_0 + "more_balls(Clone) " + BALL);
         Land();
