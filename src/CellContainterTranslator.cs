@@ -99,7 +99,7 @@ public class CellContainterTranslator
         _rows_displayed_count = DataCenter.Instance.CurrentGameData.GP_ROW_COUNT - rows_count - 1;
 
         float shift = 0;
-        shift -= DataCenter.Instance.CurrentGameData.ROW_GB_SIZE * _rows_displayed_count + 1;
+        shift -= DataCenter.Instance.CurrentGameData.ROW_GB_SIZE * (_rows_displayed_count + 1);
         shift -= DataCenter.Instance.CurrentGameData.ROW_MARGIN_SIZE * _rows_displayed_count;
         _shift_bottom_y_for_cur_index = shift;
     }

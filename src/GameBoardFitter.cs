@@ -21,8 +21,7 @@ public class GameBoardFitter
     public void Strat() {
         float wall_thickness = 1.0f;
         var w_left_top_p_gp = Camera.main.ScreenToWorldPoint(new Vector3(0,Screen.height,10));
-        // This overload sets only x and y, so z is 0 here while the top-left point uses depth 10.
-        var w_bottom_right_p_gp = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 10));
+        var w_bottom_right_p_gp = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0, 10));
         var w_width_gp = w_bottom_right_p_gp.x - w_left_top_p_gp.x;
         var w_height_gp = w_left_top_p_gp.y - w_bottom_right_p_gp.y - _margin_from_bottom - _margin_from_top;
         var scale_w = w_width_gp / _gp_board_size.x;

@@ -186,12 +186,16 @@ public class GameBoardMB : MonoBehaviour
     }
 
     IEnumerator AfterFinishEndAnimation() {
-        // After one second this goes back to the map; a tap during that second calls _goBackToMap
-        // too, so the callback can run twice.
+        // After one second this goes back to the map, unless a tap during that second already
+        // did.
         yield return new WaitForSeconds(1f);
         _goBackToMap();
     }
     void _goBackToMap() {
+        if (!_finish_end_anim) {
+            return;
+        }
+        _finish_end_anim = false;
         if (_is_won) {
             DataCenter.Instance.CurrentGameData.GameCb.GameWon();
         } else {

@@ -29,13 +29,13 @@ public class MBMeshTriangles : MonoBehaviour {
             // For example, RIGHT_TOP keeps top-left, bottom-left and bottom-right, with the right
             // angle at bottom-left.
             case ETriDirection.RIGHT_TOP:
-                msh.vertices = new Vector3[] { new Vector3(-0.5f, 0.5f, 0.0f), new Vector3(-0.5f, -0.5f, 0.0f), new Vector3(0.5f, -0.5f, 0.0f) };
+                msh.vertices = new Vector3[] { new Vector3(0.5f, -0.5f, 0.0f), new Vector3(-0.5f, -0.5f, 0.0f), new Vector3(-0.5f, 0.5f, 0.0f) };
                 break;
             case ETriDirection.RIGHT_BOTTOM:
                 msh.vertices = new Vector3[] { new Vector3(-0.5f, -0.5f, 0.0f), new Vector3(-0.5f, 0.5f, 0.0f), new Vector3(0.5f, 0.5f, 0.0f) };
                 break;
             case ETriDirection.LEFT_TOP:
-                msh.vertices = new Vector3[] { new Vector3(-0.5f, -0.5f, 0.0f), new Vector3(0.5f, -0.5f, 0.0f), new Vector3(0.5f, 0.5f, 0.0f) };
+                msh.vertices = new Vector3[] { new Vector3(0.5f, 0.5f, 0.0f), new Vector3(0.5f, -0.5f, 0.0f), new Vector3(-0.5f, -0.5f, 0.0f) };
                 break;
             case ETriDirection.LEFT_BOTTOM:
                 msh.vertices = new Vector3[] { new Vector3(-0.5f, 0.5f, 0.0f), new Vector3(0.5f, 0.5f, 0.0f), new Vector3(0.5f, -0.5f, 0.0f) };

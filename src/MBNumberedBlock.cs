@@ -89,7 +89,10 @@ public class MBNumberedBlock : MonoBehaviour, IMBNumberedCell
         if (!_first_time_update_clr)
             brick_renderer.material.DOColor(clr, 1.0f);
         else
+        {
             brick_renderer.material.color = clr;
+            _first_time_update_clr = false;
+        }
     }
 
     public void OnTriggerEnter(Collider collider)

@@ -62,9 +62,8 @@ public class MagicTimeRenderer
             float max_x =  _gb_size.x * 0.5f * 0.9f;
 
             int min_y = 0;
-            // The height range is worked out from the board width, not the height; for a width of
-            // 10, y ranges over 0..4.
-            float max_y = _gb_size.x * 0.5f * 0.8f;
+            // Only the upper half of the board, e.g. for a height of 10, y ranges over 0..4.
+            float max_y = _gb_size.y * 0.5f * 0.8f;
             float x = UnityEngine.Random.Range(min_x, max_x);
             float y = UnityEngine.Random.Range(min_y, max_y);
             cloned.transform.localPosition = new Vector3(x, y, 0);

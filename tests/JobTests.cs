@@ -126,6 +126,8 @@ public class JobTests : GameTest
         var world_right = board.TransformPoint(Find("game_board/right_wall").transform.localPosition).x;
         Assert.InRange(world_bottom, -10f + 20f * 150 / 1920, 0f);
         Assert.InRange(world_right, 0f, 11.25f / 2 + 1);
+        var game_board = board.GetComponent<GameBoardMB>();
+        Assert.Equal((20 - game_board.margin_from_bottom - game_board.margin_from_top) / (13.1f + 1), Find("game_bar").transform.localScale.y, 3);
 
         Run("down game_board/target_surface");
         Assert.True(Find("game_board/target_surface/line_path").GetComponent<Renderer>().enabled);
@@ -170,7 +172,6 @@ public class JobTests : GameTest
         Shoot();
         Run("hit " + ROW_0 + "numbered_block(Clone)#1 " + BALL);
         Assert.Equal("1", Text(ROW_0 + "numbered_block(Clone)#1/skillText"));
-        Assert.Equal(NumberedBlockColor.get(1), BrickColor(ROW_0 + "numbered_block(Clone)#1"));
         Assert.True(Find(ROW_0 + "numbered_block(Clone)#1/GrayBlock").GetComponent<Renderer>().material.color.a > 0);
         Assert.Contains("sound: BrickHit volume 1", Printed());
         Run("hit " + ROW_0 + "numbered_block(Clone)#2 " + BALL);
@@ -178,6 +179,7 @@ public class JobTests : GameTest
         Assert.Null(Find(ROW_0 + "numbered_block(Clone)#2/skillText"));
         Run("frames 60");
         Assert.Null(Find(ROW_0 + "numbered_block(Clone)#2"));
+        Assert.Equal(NumberedBlockColor.get(1), BrickColor(ROW_0 + "numbered_block(Clone)"));
 
         OpenLevel(2);
         Shoot();
@@ -283,6 +285,11 @@ public class JobTests : GameTest
         Assert.DoesNotContain("z_lvl_won", Printed());
         Run("down");
         Assert.Contains("scene: map_scene", Printed());
+
+        OpenLevel(1);
+        ClearLevelOne();
+        Run("frames 253", "down");
+        Assert.Single(Printed().Split('\n'), l => l.Contains("z_lvl_won"));
     }
 
     [Fact]
@@ -499,8 +506,10 @@ public class JobTests : GameTest
             .Select(d => Find(ROW_0 + "numbered_tri_" + d + "(Clone)/tri").GetComponent<MeshFilter>().mesh).ToList();
         Assert.All(meshes, m => Assert.Equal(new[] { 0, 1, 2 }, m.triangles));
         Assert.Equal(4, meshes.Select(m => string.Join(" ", m.vertices)).Distinct().Count());
-        Assert.Equal(new Vector3(-0.5f, -0.5f, 0), meshes[0].vertices[0]);
-        Assert.Equal(new Vector3(0.5f, 0.5f, 0), meshes[0].vertices[2]);
+        Assert.Equal(new Vector3(0.5f, 0.5f, 0), meshes[0].vertices[0]);
+        Assert.Equal(new Vector3(-0.5f, -0.5f, 0), meshes[0].vertices[2]);
+        // Clockwise as the camera sees them, so no piece is culled as a back face.
+        Assert.All(meshes.Select(m => m.vertices), v => Assert.True((v[1].x - v[0].x) * (v[2].y - v[0].y) - (v[1].y - v[0].y) * (v[2].x - v[0].x) < 0));
     }
 
     [Fact]
