@@ -70,8 +70,7 @@ namespace DG.Tweening
 
         internal static void Add(Tween tween)
         {
-            // Made again if it was destroyed (the stand-in's Engine.Reset destroys kept objects too).
-            if (_driver == null || _driver._destroyed)
+            if (_driver == null)
             {
                 var go = new GameObject("[DOTween]");
                 go.hideFlags = HideFlags.HideAndDontSave;
