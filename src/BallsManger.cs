@@ -22,24 +22,24 @@ public class BallsManger
     private int _balls_grounded;
     private Vector2 _game_board_size;
 
-    private MonoBehaviour _animateor_balls;
+    private MonoBehaviour _animator_balls;
     private TextMesh _balls_count_txt;
     private float _text_y;
     /// <summary>
     /// -99 on x marks "no landing spot yet", so the first template update seeds it with the board
     /// centre.
     /// </summary>
-    private Vector3 _first_ball_grouned_pos = new Vector3(-99, -99);
+    private Vector3 _first_ball_grounded_pos = new Vector3(-99, -99);
     private Tweener _count_txt_tween;
     private float _txt_count_scale;
     private Sequence _txt_count_sequence;
 
     private Dictionary<GameObject, Coroutine> balls_pos_checkers_coroutines = new Dictionary<GameObject, Coroutine>();
 
-    public BallsManger(GameObject game_board, MonoBehaviour animateor_balls, TextMesh balls_count_txt)
+    public BallsManger(GameObject game_board, MonoBehaviour animator_balls, TextMesh balls_count_txt)
     {
         _game_board = game_board;
-        _animateor_balls = animateor_balls;
+        _animator_balls = animator_balls;
         _balls_count_txt = balls_count_txt;
         _txt_count_scale = _balls_count_txt.transform.localScale.x;
     }
@@ -114,15 +114,15 @@ public class BallsManger
 
         // The landing spot is only seeded once, so later template updates keep where the last
         // volley gathered.
-        if (_first_ball_grouned_pos.x == -99)
+        if (_first_ball_grounded_pos.x == -99)
         {
-            _first_ball_grouned_pos = new Vector3(0, _min_ball_y, 0);
+            _first_ball_grounded_pos = new Vector3(0, _min_ball_y, 0);
         }
 
-        var w_pos = _game_board.transform.TransformPoint(_first_ball_grouned_pos);
+        var w_pos = _game_board.transform.TransformPoint(_first_ball_grounded_pos);
         // Always adds one more cached ball, placed at the current landing spot.
         _addBall(w_pos);
-        return _first_ball_grouned_pos;
+        return _first_ball_grounded_pos;
     }
 
     public float GetBallWorldRadius()
@@ -160,7 +160,7 @@ public class BallsManger
         // and end at the same point divide by zero.
         var ratio = 1300 / (Mathf.Abs(delta_y) + Mathf.Abs(delta_x));
 
-        _animateor_balls.StartCoroutine(_startShooting(start_w_point, delta_x, delta_y, ratio, _balls_count));
+        _animator_balls.StartCoroutine(_startShooting(start_w_point, delta_x, delta_y, ratio, _balls_count));
         // The volley size is fixed here, so count changes during flight do not change how many
         // landings end the volley.
         _balls_shooted = _balls_count;
@@ -187,8 +187,8 @@ public class BallsManger
             current_ball.GetComponent<Rigidbody>().isKinematic = false;
             current_ball.GetComponent<Rigidbody>().AddForce(new Vector3(delta_x * ratio, delta_y * ratio));
             current_ball.GetComponent<SphereCollider>().enabled = true;
-            var cortoutine = _animateor_balls.StartCoroutine(_posChecker(current_ball));
-            balls_pos_checkers_coroutines[current_ball] = cortoutine;
+            var coroutine = _animator_balls.StartCoroutine(_posChecker(current_ball));
+            balls_pos_checkers_coroutines[current_ball] = coroutine;
 
             yield return new WaitForSeconds(_BALLS_SHOOTING_INTERVAL);
         }
@@ -270,7 +270,7 @@ public class BallsManger
 
     public Vector3 getFirstBallGroundedPosition()
     {
-        return _first_ball_grouned_pos;
+        return _first_ball_grounded_pos;
     }
 
     /// <summary>
@@ -283,18 +283,18 @@ public class BallsManger
         ball.GetComponent<Rigidbody>().isKinematic = true;
 
         // Assumes the ball was fired this volley. A ball with no checker entry throws here.
-        _animateor_balls.StopCoroutine(balls_pos_checkers_coroutines[ball]);
+        _animator_balls.StopCoroutine(balls_pos_checkers_coroutines[ball]);
         balls_pos_checkers_coroutines.Remove(ball);
 
         _balls_grounded++;
         if (_balls_grounded == 1)
         {
-            _first_ball_grouned_pos = new Vector3(ball.transform.localPosition.x, _min_ball_y, ball.transform.localPosition.z);
+            _first_ball_grounded_pos = new Vector3(ball.transform.localPosition.x, _min_ball_y, ball.transform.localPosition.z);
             if(_count_txt_tween != null)
             {
                 _count_txt_tween.Kill();
             }
-            _count_txt_tween = _balls_count_txt.transform.DOLocalMoveX(_first_ball_grouned_pos.x, 1);
+            _count_txt_tween = _balls_count_txt.transform.DOLocalMoveX(_first_ball_grounded_pos.x, 1);
             _count_txt_tween.SetEase(Ease.OutCubic);
             _count_txt_tween.OnComplete(() => { _count_txt_tween = null;});
             _count_txt_tween.Play();
@@ -302,9 +302,9 @@ public class BallsManger
 
         // Snaps the ball onto the floor line before sliding it sideways, so grounded balls line
         // up.
-        ball.transform.localPosition = new Vector3(ball.transform.localPosition.x, _first_ball_grouned_pos.y, ball.transform.localPosition.z);
+        ball.transform.localPosition = new Vector3(ball.transform.localPosition.x, _first_ball_grounded_pos.y, ball.transform.localPosition.z);
 
-        var ball_tweener_action = ball.transform.DOLocalMoveX(_first_ball_grouned_pos.x, 1);
+        var ball_tweener_action = ball.transform.DOLocalMoveX(_first_ball_grounded_pos.x, 1);
         ball_tweener_action.SetEase(Ease.OutCubic);
 
         // The callback is attached only to the last ball's slide, so it fires once that ball

@@ -68,27 +68,27 @@ public class CellsRenderer
     GameObject _cells_container;
     CellsMatrix _cells_mat;
     Vector2 _size;
-    IBallHitStrategy _ball_hit_startegy;
+    IBallHitStrategy _ball_hit_strategy;
     ICellInitStartegy _init_cell_strategy;
     int _rows_rendered;
-    ISideWallHitStrategy _side_wall_strtegy;
+    ISideWallHitStrategy _side_wall_strategy;
 
-    public CellsRenderer(GameObject cells_container, CellsMatrix cells_mat, IBallHitStrategy ball_hit_startegy, ICellInitStartegy init_cell_strategy , ISideWallHitStrategy side_wall_strtegy) {
-        _ball_hit_startegy = ball_hit_startegy;
+    public CellsRenderer(GameObject cells_container, CellsMatrix cells_mat, IBallHitStrategy ball_hit_strategy, ICellInitStartegy init_cell_strategy , ISideWallHitStrategy side_wall_strategy) {
+        _ball_hit_strategy = ball_hit_strategy;
         _init_cell_strategy = init_cell_strategy;
-        _side_wall_strtegy = side_wall_strtegy;
+        _side_wall_strategy = side_wall_strategy;
         _cells_container = cells_container;
         _cells_mat = cells_mat;
     }
 
     public void Render() {
-        var gamae_data = DataCenter.Instance.CurrentGameData;
-        var current_level = gamae_data.CurrentLevel;
+        var game_data = DataCenter.Instance.CurrentGameData;
+        var current_level = game_data.CurrentLevel;
         var level_data = new BBSLevelHelper(current_level);
         // Sets a static shared by every NumberedBlockColor, so it must be assigned before any cell
         // is created below.
         NumberedBlockColor.MAX_NUMBER = level_data.GetMaxNumber();
-        var visitor = new CreateGObjAndInitVisitor(_cells_mat, _ball_hit_startegy, _init_cell_strategy , _side_wall_strtegy);
+        var visitor = new CreateGObjAndInitVisitor(_cells_mat, _ball_hit_strategy, _init_cell_strategy , _side_wall_strategy);
         int level_rows = level_data.GetRowCount();
         // Despite the name this is the column count, taken from game data rather than from the
         // level.
@@ -134,8 +134,8 @@ public class CellsRenderer
             start_y += row_num_size + row_margin_size;
         }
         // With zero rows this gives a negative height of -row_margin_size.
-        float total_heigh = rows* row_num_size+ (rows-1)*row_margin_size;
-        _size = new Vector2(total_width, total_heigh);
+        float total_height = rows* row_num_size+ (rows-1)*row_margin_size;
+        _size = new Vector2(total_width, total_height);
         _cells_mat.PrintDebug();
     }
 
@@ -201,15 +201,15 @@ public class CellsRenderer
         int _row_idx;
         int _col_idx;
         CellsMatrix _cells_mat;
-        IBallHitStrategy _ball_hit_startegy;
+        IBallHitStrategy _ball_hit_strategy;
         ICellInitStartegy _init_cell_strategy;
         GameObject _cloned;
-        ISideWallHitStrategy _side_wall_strtegy;
-        public CreateGObjAndInitVisitor(CellsMatrix cells_mat , IBallHitStrategy ball_hit_startegy , ICellInitStartegy init_cell_strategy , ISideWallHitStrategy side_wall_strtegy) {
+        ISideWallHitStrategy _side_wall_strategy;
+        public CreateGObjAndInitVisitor(CellsMatrix cells_mat , IBallHitStrategy ball_hit_strategy , ICellInitStartegy init_cell_strategy , ISideWallHitStrategy side_wall_strategy) {
             _cells_mat = cells_mat;
-            _ball_hit_startegy = ball_hit_startegy;
+            _ball_hit_strategy = ball_hit_strategy;
             _init_cell_strategy = init_cell_strategy;
-            _side_wall_strtegy = side_wall_strtegy;
+            _side_wall_strategy = side_wall_strategy;
         }
         public void SetData(GameObject row_gobj , int row_idx , int col_idx) {
             _row_gobj = row_gobj;
@@ -222,13 +222,13 @@ public class CellsRenderer
             _common_init();
         }
         public void Visit(BBSLazerCell bBSLazerCell) {
-            var driection = bBSLazerCell.is_ver ? LaserCellItem.Driection.VERTICAL : LaserCellItem.Driection.HORIZONTAL;
+            var direction = bBSLazerCell.is_ver ? LaserCellItem.Driection.VERTICAL : LaserCellItem.Driection.HORIZONTAL;
             var template = DataCenter.Instance.CellGameObjDict[CellsItemType.LASER];
             _cloned = GameObject.Instantiate(template, _row_gobj.transform);
-            var mb_lazer = _cloned.GetComponent<MBLaser>();
+            var mb_laser = _cloned.GetComponent<MBLaser>();
             // Laser, pingpong and reflected items take their indices from the level cell, while
             // _common_init uses the indices passed to SetData.
-            var cell = new LaserCellItem(bBSLazerCell.row, bBSLazerCell.col, _cloned, mb_lazer, driection);
+            var cell = new LaserCellItem(bBSLazerCell.row, bBSLazerCell.col, _cloned, mb_laser, direction);
             _cells_mat.AddCell(cell);
             _common_init();
         }
@@ -253,7 +253,7 @@ public class CellsRenderer
         void _common_init() {
             // Every cell prefab needs a component implementing IMBCell or this throws.
             var mb_cell = _cloned.GetComponent<IMBCell>();
-            mb_cell.Init(_row_idx, _col_idx, _ball_hit_startegy, _init_cell_strategy , _side_wall_strtegy);
+            mb_cell.Init(_row_idx, _col_idx, _ball_hit_strategy, _init_cell_strategy , _side_wall_strategy);
         }
         public GameObject GetGameObject() {
             return _cloned;

@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class ClearAllStrategy 
 {
-    private int _curren_row;
+    private int _current_row;
     private GameObject _cells_container;
     private CellsMatrix _cells_mat;
     private CellsRenderer _cells_renderer;
@@ -29,14 +29,14 @@ public class ClearAllStrategy
 
         _translator.UpdateGPWidth(gp_width);
 
-        _curren_row = 0;
+        _current_row = 0;
 
         
     }
 
     public void Init(Action finish_init)
     {
-        _translator.DisplayRow(_curren_row, finish_init);
+        _translator.DisplayRow(_current_row, finish_init);
     }
 
 
@@ -45,16 +45,16 @@ public class ClearAllStrategy
     /// </summary>
     public void AllBallsGrounded(Action<bool> finish_action)
     {
-        var old_row = _curren_row;
+        var old_row = _current_row;
 
-        while (_isRowEmpty(_curren_row))
+        while (_isRowEmpty(_current_row))
         {
-            _clearRow(_curren_row);
+            _clearRow(_current_row);
 
-            _curren_row++;
+            _current_row++;
 
             // A return here skips DisplayRow, since there is no next row to show.
-            if(_curren_row == _cells_mat.GetRows())
+            if(_current_row == _cells_mat.GetRows())
             {
                 // finish game..
                 finish_action(true);
@@ -62,10 +62,10 @@ public class ClearAllStrategy
             }
         }
 
-        if(old_row != _curren_row)
+        if(old_row != _current_row)
         {
             // show first row .. .
-            _translator.DisplayRow(_curren_row, () => { finish_action(false); });
+            _translator.DisplayRow(_current_row, () => { finish_action(false); });
         }
         else
         {
@@ -138,18 +138,18 @@ public class ClearAllStrategy
         var row = _cells_mat.GetRow(row_idx);
 
 
-        bool exsit_brick = false;
+        bool brick_exists = false;
         // Any numbered cell found in the row counts as a brick, and the scan stops on the first
         // one.
         var  check_nums = new NumberdCellVisitor(data =>
         {
-            exsit_brick = true;
+            brick_exists = true;
         }, false);
 
         while (row.MoveNext())
         {
             row.Current.Accept(check_nums);
-            if (exsit_brick)
+            if (brick_exists)
             {
                 return false;
             }

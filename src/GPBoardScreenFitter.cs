@@ -38,34 +38,34 @@ public class GPBoardScreenFitter
         float row_margin_size = DataCenter.Instance.CurrentGameData.ROW_MARGIN_SIZE;
 
         float total_width = cols_count * col_num_size + (cols_count - 1) * col_margin_size;
-        float total_heigh = rows_count * row_num_size + (rows_count - 1) * row_margin_size;
+        float total_height = rows_count * row_num_size + (rows_count - 1) * row_margin_size;
 
         // Walls are twice the board length so they overlap at the corners, and min_thickness deep.
-        Vector3 new_walls_sclae_h = new Vector3(min_thickness, total_heigh * 2, min_thickness);
-        Vector3 new_walls_sclae_w = new Vector3(total_width * 2, min_thickness, min_thickness);
-        _r_wall.transform.localScale = new_walls_sclae_h;
-        _l_wall.transform.localScale = new_walls_sclae_h;
-        _b_wall.transform.localScale = new_walls_sclae_w;
-        _t_wall.transform.localScale = new_walls_sclae_w;
+        Vector3 new_walls_scale_h = new Vector3(min_thickness, total_height * 2, min_thickness);
+        Vector3 new_walls_scale_w = new Vector3(total_width * 2, min_thickness, min_thickness);
+        _r_wall.transform.localScale = new_walls_scale_h;
+        _l_wall.transform.localScale = new_walls_scale_h;
+        _b_wall.transform.localScale = new_walls_scale_w;
+        _t_wall.transform.localScale = new_walls_scale_w;
 
 
         float my_min_width = 0.75f;
         
         
         // Puts the button in the bottom-right corner, inset by 0.75 + 0.25 = 1.0 from each edge.
-        float btn_pos_y =-total_heigh * 0.5f + my_min_width + (my_min_width/3f); 
+        float btn_pos_y =-total_height * 0.5f + my_min_width + (my_min_width/3f); 
         float btn_pos_x = total_width * 0.5f - my_min_width- (my_min_width / 3f);
         _fast_btn.transform.localPosition = new Vector3(btn_pos_x,btn_pos_y,0);
 
         // Each wall sits just outside the board edge, offset by half its thickness.
         _r_wall.transform.localPosition = new Vector3(total_width * 0.5f + min_thickness * 0.5f, 0, 0);
         _l_wall.transform.localPosition = new Vector3(-total_width * 0.5f - min_thickness * 0.5f, 0, 0);
-        _b_wall.transform.localPosition = new Vector3(0, -total_heigh * 0.5f - min_thickness * 0.5f, 0);
-        _t_wall.transform.localPosition = new Vector3(0, total_heigh * 0.5f + min_thickness * 0.5f, 0);
+        _b_wall.transform.localPosition = new Vector3(0, -total_height * 0.5f - min_thickness * 0.5f, 0);
+        _t_wall.transform.localPosition = new Vector3(0, total_height * 0.5f + min_thickness * 0.5f, 0);
 
-        _target_surface.GetComponent<BoxCollider2D>().size = new Vector2(total_width, total_heigh);
+        _target_surface.GetComponent<BoxCollider2D>().size = new Vector2(total_width, total_height);
         _target_surface.transform.localPosition = new Vector3(0, 0, 0);
-        _gb_size = new Vector2(total_width, total_heigh);
+        _gb_size = new Vector2(total_width, total_height);
     }
 
     public Vector2 GetGamePlaySize() {

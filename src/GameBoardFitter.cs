@@ -18,7 +18,7 @@ public class GameBoardFitter
         _margin_from_bottom = margin_from_bottom;
         _margin_from_top = margin_from_top;
     }
-    public void Strat() {
+    public void Start() {
         float wall_thickness = 1.0f;
         var w_left_top_p_gp = Camera.main.ScreenToWorldPoint(new Vector3(0,Screen.height,10));
         var w_bottom_right_p_gp = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0, 10));

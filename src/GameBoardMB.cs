@@ -36,15 +36,15 @@ public class GameBoardMB : MonoBehaviour
 
     GPBoardScreenFitter _gp_board_fitter;
     
-    MBTragetSurface _mb_traget_surface;
-    BallsManger _balls_manger;
+    MBTragetSurface _mb_target_surface;
+    BallsManger _balls_manager;
     CellsRenderer _cells_render;
     CellsMatrix _cells_mat;
      
-    RegularCellsStrategy _cells_strtegy;
+    RegularCellsStrategy _cells_strategy;
     ClearAllStrategy _clear_all_strategy;
-    private MagicTimeRenderer _magic_time_rendere;
-    FailedTimeRenderer _failed_time_rederer;
+    private MagicTimeRenderer _magic_time_renderer;
+    FailedTimeRenderer _failed_time_renderer;
     TopBarWrapper _top_bar_wrapper;
     int _moves;
     bool _finish_end_anim;
@@ -54,14 +54,14 @@ public class GameBoardMB : MonoBehaviour
     Dictionary<IBall, bool> _ping_pong_balls = new Dictionary<IBall, bool>();
     public void Awake() {
         _mb_fast_btn = fast_btn.GetComponent<MBFastBtn>();
-        _mb_traget_surface = target_surface.GetComponent<MBTragetSurface>();
-        _mb_traget_surface.OnTargetSelected += _mb_traget_surface_OnTargetSelected;
+        _mb_target_surface = target_surface.GetComponent<MBTragetSurface>();
+        _mb_target_surface.OnTargetSelected += _mb_target_surface_OnTargetSelected;
         _ball = DataCenter.Instance.BallsGameObjDict[BalssItemType.REGUALR];
         var ad_mob_size = AdMobManager.Instance.GetBunnerSize();
-        var botom_left_p_norm = Camera.main.ScreenToWorldPoint(new Vector3(0,0, -Camera.main.transform.localPosition.z));
+        var bottom_left_p_norm = Camera.main.ScreenToWorldPoint(new Vector3(0,0, -Camera.main.transform.localPosition.z));
     
         var top_right_p_norm = Camera.main.ScreenToWorldPoint(new Vector3(ad_mob_size.x, ad_mob_size.y, -Camera.main.transform.localPosition.z));
-        var ad_mob_size_size = new Vector2(top_right_p_norm.x - botom_left_p_norm.x, top_right_p_norm.y - botom_left_p_norm.y);
+        var ad_mob_size_size = new Vector2(top_right_p_norm.x - bottom_left_p_norm.x, top_right_p_norm.y - bottom_left_p_norm.y);
         // Grows the bottom margin by the banner's world height so the board stays clear of the ad;
         // this must run before Start passes the margin to GameBoardFitter.
         margin_from_bottom += ad_mob_size_size.y;
@@ -77,13 +77,13 @@ public class GameBoardMB : MonoBehaviour
         failed_txt.gameObject.SetActive(false);
         magic_time_txt.gameObject.SetActive(false);
         _cells_mat = new CellsMatrix();
-        _balls_manger = new BallsManger(gameObject, this , balls_count_txt);
+        _balls_manager = new BallsManger(gameObject, this , balls_count_txt);
         // The ball count is set before the strategy and renderer that take the balls manager are
         // built.
-        _balls_manger.UpdateBallsCount(1);
-        _cells_strtegy = new RegularCellsStrategy(_cells_mat, _balls_manger);
-        _cells_strtegy.BrickRemoved += _cells_strtegy_BrickRemoved;
-        _cells_render = new CellsRenderer(cell_container, _cells_mat, _cells_strtegy , _cells_strtegy , new FailedTimeRenderer.WallsStrtegy());
+        _balls_manager.UpdateBallsCount(1);
+        _cells_strategy = new RegularCellsStrategy(_cells_mat, _balls_manager);
+        _cells_strategy.BrickRemoved += _cells_strategy_BrickRemoved;
+        _cells_render = new CellsRenderer(cell_container, _cells_mat, _cells_strategy , _cells_strategy , new FailedTimeRenderer.WallsStrtegy());
         
         // Render must finish before the fitters run, and before the bricks count is read below.
         _cells_render.Render();
@@ -92,34 +92,34 @@ public class GameBoardMB : MonoBehaviour
         _gp_board_fitter.StartFit();
         // Uses the full play-area size from GPBoardScreenFitter, not the rendered cell size.
         GameBoardFitter game_board_fitter = new GameBoardFitter(this.gameObject, _gp_board_fitter.GetGamePlaySize() , game_bar , margin_from_bottom, margin_from_top);
-        game_board_fitter.Strat();
+        game_board_fitter.Start();
         
-        _balls_manger.UpdateGameBoardSize(_gp_board_fitter.GetGamePlaySize());
-        var start_point_gp_p = _balls_manger.UpdateBallsGObj(_ball);
-        _mb_traget_surface.Init(left_wall.GetComponent<BoxCollider>(), right_wall.GetComponent<BoxCollider>(), top_wall.GetComponent<BoxCollider>(), _gp_board_fitter.GetGamePlaySize(),_balls_manger.GetBallWorldRadius(),_balls_manger.GetBallGameBoardRadius());
-        _magic_time_rendere = new MagicTimeRenderer(gameObject, magic_time_parti, magic_time_txt);
-        _magic_time_rendere.UpdateGameBoardSize(_gp_board_fitter.GetGamePlaySize());
+        _balls_manager.UpdateGameBoardSize(_gp_board_fitter.GetGamePlaySize());
+        var start_point_gp_p = _balls_manager.UpdateBallsGObj(_ball);
+        _mb_target_surface.Init(left_wall.GetComponent<BoxCollider>(), right_wall.GetComponent<BoxCollider>(), top_wall.GetComponent<BoxCollider>(), _gp_board_fitter.GetGamePlaySize(),_balls_manager.GetBallWorldRadius(),_balls_manager.GetBallGameBoardRadius());
+        _magic_time_renderer = new MagicTimeRenderer(gameObject, magic_time_parti, magic_time_txt);
+        _magic_time_renderer.UpdateGameBoardSize(_gp_board_fitter.GetGamePlaySize());
 
-        _failed_time_rederer = new FailedTimeRenderer(left_wall, right_wall,failed_txt);
+        _failed_time_renderer = new FailedTimeRenderer(left_wall, right_wall,failed_txt);
 
         _moves = DataCenter.Instance.CurrentGameData.CurrentLevel.Moves;
         _top_bar_wrapper = new TopBarWrapper(game_bar);
         _top_bar_wrapper.UpdateMoves(_moves);
-        _top_bar_wrapper.InitBricsCount(_cells_strtegy.BricksCount);
+        _top_bar_wrapper.InitBricksCount(_cells_strategy.BricksCount);
 
         _clear_all_strategy = new ClearAllStrategy(_gp_board_fitter.GetGamePlaySize(), cell_container, _cells_mat, _cells_render);
         GameEffects.Instance.PlayStartLevel();
         // Aiming is enabled only once the clear-all strategy's init callback fires.
         _clear_all_strategy.Init(()=> {
-            _mb_traget_surface.SetStartPoint(transform.TransformPoint(start_point_gp_p));
-            _mb_traget_surface.SetEnabeld(true);
+            _mb_target_surface.SetStartPoint(transform.TransformPoint(start_point_gp_p));
+            _mb_target_surface.SetEnabled(true);
         });
         bottom_wall.GetComponent<MBBottomWall>().OnCollisionDetected +=GameBoardMB_OnCollisionDetected;
 
     }
 
-    private void _cells_strtegy_BrickRemoved() {
-        _top_bar_wrapper.UpdateBricksCount(_cells_strtegy.BricksCount);
+    private void _cells_strategy_BrickRemoved() {
+        _top_bar_wrapper.UpdateBricksCount(_cells_strategy.BricksCount);
     }
 
     private void GameBoardMB_OnCollisionDetected(GameObject ball) {
@@ -131,13 +131,13 @@ public class GameBoardMB : MonoBehaviour
                 mb_ball.SetPingPong(false);
             } else {
                 _ping_pong_balls[mb_ball] = true;
-                GameEffects.Instance.PlayPinpongsHit();
+                GameEffects.Instance.PlayPingpongHit();
                 return;
             }
         }
 
         System.Action after_position = () => {
-            _cells_strtegy.AllBallsGrounded();
+            _cells_strategy.AllBallsGrounded();
             _ping_pong_balls.Clear();
             _clear_all_strategy.AllBallsGrounded((bool is_win) => {
                 // _fast_btn_show_crt is set on every shot, and landing only follows a shot.
@@ -149,20 +149,20 @@ public class GameBoardMB : MonoBehaviour
                     // set before _goBackToMap reads it.
                     new DestoryAllBoard(_cells_mat).Do();
                     GameEffects.Instance.PlayWinLevel();
-                    var enu = _magic_time_rendere.GetAnimation(FinishEndAnimation);
+                    var enu = _magic_time_renderer.GetAnimation(FinishEndAnimation);
                     StartCoroutine(enu);
 
                 } else if (_moves == 0) {
                     GameEffects.Instance.PlayLooseLevel();
-                    _failed_time_rederer.Play(FinishEndAnimation);
+                    _failed_time_renderer.Play(FinishEndAnimation);
                     
                 } else {
-                    _mb_traget_surface.SetStartPoint(transform.TransformPoint(_balls_manger.getFirstBallGroundedPosition()));
-                    _mb_traget_surface.SetEnabeld(true);
+                    _mb_target_surface.SetStartPoint(transform.TransformPoint(_balls_manager.getFirstBallGroundedPosition()));
+                    _mb_target_surface.SetEnabled(true);
                 }
             });
         };
-        _balls_manger.BallColliderWithGround(ball, after_position);
+        _balls_manager.BallColliderWithGround(ball, after_position);
  
     }
 
@@ -204,13 +204,13 @@ public class GameBoardMB : MonoBehaviour
     }
 
 
-    private void _mb_traget_surface_OnTargetSelected(Vector3 start_w_point, Vector3 end_w_point) {
+    private void _mb_target_surface_OnTargetSelected(Vector3 start_w_point, Vector3 end_w_point) {
         // A move is spent as soon as a target is chosen, before the balls are fired.
         _moves--;
         bbs.AnalyiticsData.Instance.GameData.CurrentMoves = _moves;
         _top_bar_wrapper.UpdateMoves(_moves);
-        _mb_traget_surface.SetEnabeld(false);
-        _balls_manger.Shoot(start_w_point, end_w_point);
+        _mb_target_surface.SetEnabled(false);
+        _balls_manager.Shoot(start_w_point, end_w_point);
         // The fast button appears only if the shot is still in progress after 5 seconds; landing
         // stops this coroutine.
         _fast_btn_show_crt = StartCoroutine(_showFastBtn());
@@ -224,7 +224,7 @@ public class GameBoardMB : MonoBehaviour
 
     public void OnDestroy() {
         bottom_wall.GetComponent<MBBottomWall>().OnCollisionDetected -= GameBoardMB_OnCollisionDetected;
-        _mb_traget_surface.OnTargetSelected -= _mb_traget_surface_OnTargetSelected;
-        _cells_strtegy.BrickRemoved -= _cells_strtegy_BrickRemoved;
+        _mb_target_surface.OnTargetSelected -= _mb_target_surface_OnTargetSelected;
+        _cells_strategy.BrickRemoved -= _cells_strategy_BrickRemoved;
     }
 }

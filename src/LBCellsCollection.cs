@@ -11,14 +11,14 @@ public class LBCellsCollection
 	{
 		this.LevelData = level_data;
 
-		var vistor = new CellVisitor();
+		var visitor = new CellVisitor();
 
 		if (this.LevelData != null) {
 			foreach (var i in this.LevelData.Data)
 			{
-				i.Accept (vistor);
+				i.Accept (visitor);
 
-				var data = vistor.GetCell ();
+				var data = visitor.GetCell ();
 
 				// Later cells at the same row and column overwrite earlier ones.
 				UpdateOrCreateCell(data.Row, data.Col, data.CellData);

@@ -81,7 +81,7 @@ public class MBLBMain : MonoBehaviour
             idx++;
         }
 
-        _intiGlobal();
+        _initGlobal();
 
     }
 
@@ -104,7 +104,7 @@ public class MBLBMain : MonoBehaviour
 
     }
 
-    private void _intiGlobal()
+    private void _initGlobal()
     {
         g_cellTyep.options.Clear();
         foreach (var keyVal in _option_str_to_type)

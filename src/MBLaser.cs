@@ -25,12 +25,12 @@ public class MBLaser : MonoBehaviour, IMBCell {
     int _col_idx;
     bool _start_destroy;
 
-    Coroutine _lazser_shooted_cort;
-    Renderer _lazser_renderer;
+    Coroutine _laser_shooted_cort;
+    Renderer _laser_renderer;
 
     void Awake()
     {
-        _lazser_renderer = LaserLine.GetComponent<Renderer>();
+        _laser_renderer = LaserLine.GetComponent<Renderer>();
         Color lazer_color = DataCenter.Instance.GREEN_LAZER_COLOR;
         // The line is drawn with the green laser colour at 60% opacity.
         lazer_color.a = 0.6f;
@@ -40,7 +40,7 @@ public class MBLaser : MonoBehaviour, IMBCell {
     void Start ()
     {
         // Hidden until ShootLazer is called.
-        _lazser_renderer.enabled = false;
+        _laser_renderer.enabled = false;
         _updateLineSize();
     }
 
@@ -68,20 +68,20 @@ public class MBLaser : MonoBehaviour, IMBCell {
 
     public void ShootLazer()
     {
-        _lazser_renderer.enabled = true;
+        _laser_renderer.enabled = true;
         // Stopping the previous timer restarts the 0.3 s window. Rapid shots then keep the line
         // lit instead of an older timer hiding it early.
-        if (_lazser_shooted_cort != null)
+        if (_laser_shooted_cort != null)
         {
-            StopCoroutine(_lazser_shooted_cort);
+            StopCoroutine(_laser_shooted_cort);
         }
-        _lazser_shooted_cort = StartCoroutine(_laserCortine());
+        _laser_shooted_cort = StartCoroutine(_laserCoroutine());
     }
 
-    IEnumerator _laserCortine()
+    IEnumerator _laserCoroutine()
     {
         yield return new WaitForSeconds(0.3f);
-        _lazser_renderer.enabled = false;
+        _laser_renderer.enabled = false;
     }
 
     public void OnTriggerEnter(Collider collider)

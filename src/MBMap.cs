@@ -51,12 +51,12 @@ public class MBMap : MonoBehaviour {
         // Centres rows on x = 0: buttons at -1.95, -0.65, 0.65, 1.95.
         float origin = horizontal_margin - row_width * 0.5f + btn_width * 0.5f;
         float x_axis = origin;
-        int hightestAvailableLevel = UserData.Instance.HightestAvailableLevel;
+        int highestAvailableLevel = UserData.Instance.HighestAvailableLevel;
         var zs = Scroller.GetComponent<MBPririzoScroller>();
         for (int i = 0; i < btns_count; i++) {
             IMapBtnClickedStrategy cur_strategy = null;
             // Only levels up to the highest unlocked one get a click handler.
-            if (hightestAvailableLevel >= i) {
+            if (highestAvailableLevel >= i) {
                 cur_strategy = strategy;
             }
             var btnGO =
@@ -64,9 +64,9 @@ public class MBMap : MonoBehaviour {
             btnGO.transform.localPosition = new Vector3(x_axis, y_axis, 0);
             var mapBtn = btnGO.GetComponent<MBMapBtn>();
             mapBtn.InitWithData(i, cur_strategy);
-            mapBtn.UpdateV(i < hightestAvailableLevel);
+            mapBtn.UpdateV(i < highestAvailableLevel);
             // No scroll happens if the highest level is 50 or more.
-            if (hightestAvailableLevel == i) {
+            if (highestAvailableLevel == i) {
                 zs.ScrollTo(new Vector2(0, -y_axis));
             }
 

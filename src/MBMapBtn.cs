@@ -16,13 +16,13 @@ public class MBMapBtn : MonoBehaviour
     /// Seconds. A release counts as a tap only if it comes less than 0.7 s after the press.
     /// </summary>
     const float CLICK_DELAY = 0.7f;
-    IMapBtnClickedStrategy _clicked_startegy;
+    IMapBtnClickedStrategy _clicked_strategy;
 
-    public void InitWithData(int level_id, IMapBtnClickedStrategy clicked_startegy)
+    public void InitWithData(int level_id, IMapBtnClickedStrategy clicked_strategy)
     {
         _level_idx = level_id;
-        _clicked_startegy = clicked_startegy;
-        if(clicked_startegy == null)
+        _clicked_strategy = clicked_strategy;
+        if(clicked_strategy == null)
         {
             Ring.material.color = new Color(Ring.material.color.r,
                                             Ring.material.color.g,
@@ -57,12 +57,12 @@ public class MBMapBtn : MonoBehaviour
 
     void OnMouseUp()
     {
-        if(_clicked_startegy == null)
+        if(_clicked_strategy == null)
             return;
         float cur_time = Time.timeSinceLevelLoad;
         if(cur_time - _mouse_down_time < CLICK_DELAY)
         {
-            _clicked_startegy.MapBtnClicked(_level_idx);
+            _clicked_strategy.MapBtnClicked(_level_idx);
         }
         // The reset means a release with no fresh press measures from level load, so it cannot
         // count as a tap once 0.7 s have passed.

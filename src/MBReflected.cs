@@ -51,7 +51,7 @@ public class MBReflected : MonoBehaviour, IMBCell
 		}
 	}
 
-	public void setBallRefectedAction(Action<IBall> action)
+	public void setBallReflectedAction(Action<IBall> action)
 	{
 		_ball_direction_changed = action;
 	}

@@ -29,7 +29,7 @@ public class MBTragetSurface : MonoBehaviour {
         _line_render = line_path.GetComponent<LineRenderer>();
         _ball_render = ball_indactor.GetComponent<Renderer>();
 
-        // Both start hidden because _enabled is false until SetEnabeld(true) is called.
+        // Both start hidden because _enabled is false until SetEnabled(true) is called.
         _ball_render.enabled = _line_render.enabled = _enabled;
 	}
 
@@ -66,7 +66,7 @@ public class MBTragetSurface : MonoBehaviour {
         _world_start_p = world_start_p;
     }
 
-    public void SetEnabeld(bool flag)
+    public void SetEnabled(bool flag)
     {
         _enabled = flag;
     }
@@ -80,7 +80,7 @@ public class MBTragetSurface : MonoBehaviour {
         }
 
         _start();
-        _updateLineAcorddingMouse();
+        _updateLineAccordingMouse();
     }
 
     public void OnMouseDrag()
@@ -91,7 +91,7 @@ public class MBTragetSurface : MonoBehaviour {
         }
 
         _start();
-        _updateLineAcorddingMouse();
+        _updateLineAccordingMouse();
     }
 
     private void _start()
@@ -102,7 +102,7 @@ public class MBTragetSurface : MonoBehaviour {
         _ball_render.enabled = true;
     }
 
-    private void _updateLineAcorddingMouse()
+    private void _updateLineAccordingMouse()
     {
         Vector3 local_start = base.transform.InverseTransformPoint(_world_start_p);
 
@@ -120,7 +120,7 @@ public class MBTragetSurface : MonoBehaviour {
         _line_render.SetPosition(0, local_start);
         _line_render.SetPosition(1, local_end);
 
-        _calcBallIndecationSurfacePoint(w_mouse_point);
+        _calcBallIndicationSurfacePoint(w_mouse_point);
     }
 
 
@@ -152,7 +152,7 @@ public class MBTragetSurface : MonoBehaviour {
         }
     }
 
-    private void _calcBallIndecationSurfacePoint(Vector3 w_mouse_point)
+    private void _calcBallIndicationSurfacePoint(Vector3 w_mouse_point)
     {
         // world space
         Ray ray = new Ray(_world_start_p, w_mouse_point - _world_start_p);

@@ -16,13 +16,13 @@ public class MagicTimeRenderer
     private ParticleSystem _parti;
     private Vector2 _gb_size;
 
-    private TextMesh _greate_text;
+    private TextMesh _great_text;
 
-    public MagicTimeRenderer(GameObject game_board, ParticleSystem parti, TextMesh greate_text)
+    public MagicTimeRenderer(GameObject game_board, ParticleSystem parti, TextMesh great_text)
     {
         this._game_board = game_board;
         this._parti = parti;
-        this._greate_text = greate_text;
+        this._great_text = great_text;
     }
 
     public void UpdateGameBoardSize(Vector2 size)
@@ -36,17 +36,17 @@ public class MagicTimeRenderer
     /// </summary>
     public IEnumerator GetAnimation(Action finish_anim)
     {
-        _greate_text.gameObject.SetActive(true);
+        _great_text.gameObject.SetActive(true);
 
-        var text_end_scale = _greate_text.transform.localScale;
+        var text_end_scale = _great_text.transform.localScale;
         // The target scale is read before being zeroed, so the tween grows from 0 back to the
         // scale set in the scene.
-        var tween = _greate_text.transform.DOScale(text_end_scale, 2.0f);
-        _greate_text.transform.localScale = new Vector3(0, 0, 0);
+        var tween = _great_text.transform.DOScale(text_end_scale, 2.0f);
+        _great_text.transform.localScale = new Vector3(0, 0, 0);
         tween.SetEase(Ease.OutBounce);
         tween.Play();
 
-        GameEffects.Instance.PlayFiewwork();
+        GameEffects.Instance.PlayFirework();
 
         for (int i=0; i<PARTI_COUNT; i++)
         {

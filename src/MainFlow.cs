@@ -42,7 +42,7 @@ public class MainFlow
         //analitics also using UserData, so have to be after UserData started
         Core.UserData.Instance.SessionStarted(); 
         // A player with no unlocked level goes straight to the first level and skips the map.
-        if(UserData.Instance.HightestAvailableLevel == 0)
+        if(UserData.Instance.HighestAvailableLevel == 0)
         {
             RunGame(0);
         }
@@ -76,7 +76,7 @@ public class MainFlow
     {
         // Clears any earlier ad-close callback so it can't write into the analytics just reset.
         Core.AdMobManager.Instance.setInterClosedAction(null);
-        bbs.AnalyiticsData.Instance.GameData.Resset();
+        bbs.AnalyiticsData.Instance.GameData.Reset();
 
         DataCenter.Instance.CurrentGameData.GameCb = new GameCB(RunMap, level_idx);
         string levelPath = "Levels/" + (level_idx+1);
@@ -90,8 +90,8 @@ public class MainFlow
         }
         
 
-        Stream levelStram = new MemoryStream(levelAsset.bytes);
-        DeflateStream deflateStream = new DeflateStream(levelStram, CompressionMode.Decompress);
+        Stream levelStream = new MemoryStream(levelAsset.bytes);
+        DeflateStream deflateStream = new DeflateStream(levelStream, CompressionMode.Decompress);
 
         BinaryFormatter formatter = new BinaryFormatter();
 
@@ -163,7 +163,7 @@ public class MainFlow
             bbs.Analyitics.Instance.GameWon();
             // Winning unlocks the next level; Max keeps replaying an older level from lowering
             // progress.
-            UserData.Instance.HightestAvailableLevel = Math.Max(_level_idx + 1, UserData.Instance.HightestAvailableLevel);
+            UserData.Instance.HighestAvailableLevel = Math.Max(_level_idx + 1, UserData.Instance.HighestAvailableLevel);
 
             _map_action();
         }

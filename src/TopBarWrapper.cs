@@ -31,7 +31,7 @@ public class TopBarWrapper
         _move_txt.text = moves.ToString();
     }
 
-    public void InitBricsCount(int count)
+    public void InitBricksCount(int count)
     {
         _bricks_count = count;
 

@@ -17,7 +17,7 @@ public class UserData {
     /// <summary>
     /// Reads and writes PlayerPrefs on every access, with no cache.
     /// </summary>
-    public int HightestAvailableLevel {
+    public int HighestAvailableLevel {
         get {
             var level = PlayerPrefs.GetInt(HIGHEST_AVAILABLE_LEVEL_IDX, -1);
             if (level == -1) {

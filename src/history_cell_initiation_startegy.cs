@@ -48,7 +48,7 @@ public class RegularCellsStrategy : IBallHitStrategy, ICellInitStartegy
 
     private CellsMatrix _cells_mat;
     private Dictionary<MBPingpong, bool> _pp_hited = new Dictionary<MBPingpong, bool>();
-    private Dictionary<MBReflected, bool> _rflcted_hited = new Dictionary<MBReflected, bool>();
+    private Dictionary<MBReflected, bool> _reflected_hited = new Dictionary<MBReflected, bool>();
     private Dictionary<MBLaser, bool> _laser_hited = new Dictionary<MBLaser, bool>();
     private static Action<IBall> cm;
     private BallsManger _balls_manager;
@@ -76,7 +76,7 @@ public class RegularCellsStrategy : IBallHitStrategy, ICellInitStartegy
     {
         _laser_hited.Clear();
         _pp_hited.Clear();
-        _rflcted_hited.Clear();
+        _reflected_hited.Clear();
     }
 
 
@@ -176,10 +176,10 @@ public class RegularCellsStrategy : IBallHitStrategy, ICellInitStartegy
             var cell_num_objs = _cells_mat.GetRow(row_idx);
             while (cell_num_objs.MoveNext())
             {
-                var celll = cell_num_objs.Current;
+                var cell = cell_num_objs.Current;
                 // false stops the visitor logging for non-numbered cells, which are expected in a
                 // row.
-                celll.Accept(new NumberdCellVisitor((data) =>
+                cell.Accept(new NumberdCellVisitor((data) =>
                 {
                     _decrease_brick(data, 1);
 
@@ -200,7 +200,7 @@ public class RegularCellsStrategy : IBallHitStrategy, ICellInitStartegy
         // Turning on ping-pong mode plays its sound only the first time for each ball.
         if (!ball.IsPingPong())
         {
-            effects.GameEffects.Instance.PlayPinpongsHit();
+            effects.GameEffects.Instance.PlayPingpongHit();
             ball.SetPingPong(true);
         }
 
@@ -209,7 +209,7 @@ public class RegularCellsStrategy : IBallHitStrategy, ICellInitStartegy
 
     public void Hit(int _row_idx, int _col_idx, MBReflected mBReflected, Collider collider)
     {
-        _rflcted_hited[mBReflected] = true;
+        _reflected_hited[mBReflected] = true;
     }
 
     private void _hit_brick(int row_idx, int col_idx, IMBNumberedCell mBNumberedBlock, Collision collision)
@@ -307,7 +307,7 @@ public class RegularCellsStrategy : IBallHitStrategy, ICellInitStartegy
 
     public void Init(int _row_idx, int _col_idx, MBReflected mBReflected)
     {
-        mBReflected.setBallRefectedAction((IBall ball) =>
+        mBReflected.setBallReflectedAction((IBall ball) =>
         {
             effects.GameEffects.Instance.PlayReflectedHit();
 

@@ -41,7 +41,7 @@ public abstract class GameTest : IDisposable
     /// </summary>
     protected void Start(string scene = GameHost.START_UP, int progress = 0)
     {
-        UserData.Instance.HightestAvailableLevel = progress;
+        UserData.Instance.HighestAvailableLevel = progress;
         GameHost.Start(scene);
     }
 

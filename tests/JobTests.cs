@@ -159,7 +159,7 @@ public class JobTests : GameTest
         Assert.Equal(0, Find(BALL + "#2").GetComponent<Rigidbody>().velocity.y);
         Run("frames 7");
         Assert.True(Find(BALL + "#2").GetComponent<Rigidbody>().velocity.y > 0);
-        Board<BallsManger>("_balls_manger").Shoot(Vector3.zero, Vector3.one);
+        Board<BallsManger>("_balls_manager").Shoot(Vector3.zero, Vector3.one);
         Assert.Contains("ERROR: Try shoot but not all balls collected", Printed());
         Run("frames 300");
         Assert.True(Find("game_board/fast_btn").activeSelf);
@@ -277,7 +277,7 @@ public class JobTests : GameTest
         var printed = Printed();
         Assert.Contains("analytics: z_lvl_won idx=1", printed);
         Assert.Contains("scene: map_scene", printed);
-        Assert.Equal(1, UserData.Instance.HightestAvailableLevel);
+        Assert.Equal(1, UserData.Instance.HighestAvailableLevel);
 
         OpenLevel(1);
         ClearLevelOne();
@@ -317,7 +317,7 @@ public class JobTests : GameTest
         Assert.Contains("ads: interstitial shown", printed);
         Assert.Contains("analytics: z_lvl_lse idx=1", printed);
         Assert.Contains("scene: map_scene", printed);
-        Assert.Equal(0, UserData.Instance.HightestAvailableLevel);
+        Assert.Equal(0, UserData.Instance.HighestAvailableLevel);
     }
 
     [Fact]
@@ -520,7 +520,7 @@ public class JobTests : GameTest
         var sessions = Core.UserData.Instance.GetSessionCount();
         Core.UserData.Instance.RemoveAds();
         PlayerPrefs.Folder = PlayerPrefs.Folder;
-        Assert.Equal(2, UserData.Instance.HightestAvailableLevel);
+        Assert.Equal(2, UserData.Instance.HighestAvailableLevel);
         Assert.Equal(sessions, Core.UserData.Instance.GetSessionCount());
         Assert.True(Core.UserData.Instance.isRemovedAds());
         PlayerPrefs.SetInt("ra", 0);

@@ -17,10 +17,10 @@ namespace bbs
 
 			public EGameData()
 			{
-				Resset();
+				Reset();
 			}
 
-			public void Resset()
+			public void Reset()
 			{
 				Idx = null;
 				StartMoves = null;

@@ -5,7 +5,7 @@ namespace effects
 {
     /// <summary>
     /// Process-wide sound player; MBGameEffects.Awake must call Init before any Play method, or
-    /// _parmas is null.
+    /// _params is null.
     /// </summary>
     public class GameEffects
     {
@@ -32,59 +32,59 @@ namespace effects
             public AudioClip fireworkSingle;
         }
 
-        InitParams _parmas;
+        InitParams _params;
 
-        internal void Init(InitParams parmas)
+        internal void Init(InitParams init_params)
         {
-            _parmas = parmas;
+            _params = init_params;
         }
 
 
         public void PlayBrickHit()
         {
-            _parmas.src.PlayOneShot(_parmas.brickHit);
+            _params.src.PlayOneShot(_params.brickHit);
         }
 
         public void PlayLaserHit()
         {
             // Laser, more-balls and reflected sounds play at 0.1 volume, pingpong and fireworks at
             // 0.3; the rest at full volume.
-            _parmas.src.PlayOneShot(_parmas.laser, 0.1f);
+            _params.src.PlayOneShot(_params.laser, 0.1f);
         }
 
         public void PlayMoreBallsHit()
         {
-            _parmas.src.PlayOneShot(_parmas.moreBalls, 0.1f);
+            _params.src.PlayOneShot(_params.moreBalls, 0.1f);
         }
 
         public void PlayReflectedHit()
         {
-            _parmas.src.PlayOneShot(_parmas.reflected, 0.1f);
+            _params.src.PlayOneShot(_params.reflected, 0.1f);
         }
 
-        public void PlayPinpongsHit()
+        public void PlayPingpongHit()
         {
-            _parmas.src.PlayOneShot(_parmas.pingpong, 0.3f);
+            _params.src.PlayOneShot(_params.pingpong, 0.3f);
         }
 
         public void PlayStartLevel()
         {
-            _parmas.src.PlayOneShot(_parmas.startLevel);
+            _params.src.PlayOneShot(_params.startLevel);
         }
 
         public void PlayWinLevel()
         {
-            _parmas.src.PlayOneShot(_parmas.winLevel);
+            _params.src.PlayOneShot(_params.winLevel);
         }
 
         public void PlayLooseLevel()
         {
-            _parmas.src.PlayOneShot(_parmas.levelFailed);
+            _params.src.PlayOneShot(_params.levelFailed);
         }
 
-        public void PlayFiewwork()
+        public void PlayFirework()
         {
-            _parmas.src.PlayOneShot(_parmas.fireworkSingle, 0.3f);
+            _params.src.PlayOneShot(_params.fireworkSingle, 0.3f);
         }
     }
 
