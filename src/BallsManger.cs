@@ -54,10 +54,10 @@ public class BallsManger
         }
 
         _txt_count_sequence = DOTween.Sequence();
-        var seq1 = _balls_count_txt.transform.DOScale(_txt_count_scale * 2, 1.0f);
-        seq1.SetEase(Ease.OutCubic);
-        var seq2 = _balls_count_txt.transform.DOScale(_txt_count_scale, 0.5f);
-        seq2.SetEase(Ease.OutCubic);
+        var grow_tween = _balls_count_txt.transform.DOScale(_txt_count_scale * 2, 1.0f);
+        grow_tween.SetEase(Ease.OutCubic);
+        var shrink_tween = _balls_count_txt.transform.DOScale(_txt_count_scale, 0.5f);
+        shrink_tween.SetEase(Ease.OutCubic);
 
         // The counter animates from the previous count to the new one, so the stored count is only
         // overwritten after the tween is built.
@@ -67,8 +67,8 @@ public class BallsManger
         tweener.SetEase(Ease.OutCubic);
 
         var seq = DOTween.Sequence();
-        seq.Append(seq1);
-        seq.Append(seq2);
+        seq.Append(grow_tween);
+        seq.Append(shrink_tween);
 
         _txt_count_sequence.Append(seq);
         // Join runs the number count-up alongside the grow-then-shrink scale, so both start
@@ -97,18 +97,18 @@ public class BallsManger
     {
         _ball = ball;
 
-        var _ball_game_board_size = _ball.GetComponent<SphereCollider>().radius *
+        var ball_game_board_radius = _ball.GetComponent<SphereCollider>().radius *
                                     _ball.GetComponent<RectTransform>().localScale.x;
 
         // Floor line = bottom edge plus one ball radius plus 0.1. For example, a board 10 high and
         // radius 0.2 give -5 + 0.2 + 0.1 = -4.7.
         _min_ball_y = 0;
         _min_ball_y -= _game_board_size.y * 0.5f;
-        _min_ball_y += _ball_game_board_size;
+        _min_ball_y += ball_game_board_radius;
         _min_ball_y += _BALLS_SHOOTING_INTERVAL;
 
         _text_y = _min_ball_y;
-        _text_y += _ball_game_board_size;
+        _text_y += ball_game_board_radius;
         _text_y += 0.3f;
         _balls_count_txt.transform.localPosition = new Vector3(0, _text_y, 0);
 

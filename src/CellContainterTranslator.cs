@@ -40,7 +40,7 @@ public class CellContainterTranslator
         }
     }
 
-    public void UpdateGPWidth(Vector2 gp_size)
+    public void UpdateGPSize(Vector2 gp_size)
     {
         _gp_size = gp_size;
     }

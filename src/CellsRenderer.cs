@@ -90,23 +90,22 @@ public class CellsRenderer
         NumberedBlockColor.MAX_NUMBER = level_data.GetMaxNumber();
         var visitor = new CreateGObjAndInitVisitor(_cells_mat, _ball_hit_strategy, _init_cell_strategy , _side_wall_strategy);
         int level_rows = level_data.GetRowCount();
-        // Despite the name this is the column count, taken from game data rather than from the
-        // level.
-        int rows_count = DataCenter.Instance.CurrentGameData.GP_COLS_COUNT;
+        // The column count is taken from game data rather than from the level.
+        int cols_count = DataCenter.Instance.CurrentGameData.GP_COLS_COUNT;
         int rows = _rows_rendered = level_rows;
         float col_num_size = DataCenter.Instance.CurrentGameData.COL_GB_SIZE;
         float col_margin_size = DataCenter.Instance.CurrentGameData.COL_MARGIN_SIZE;
         float row_num_size = DataCenter.Instance.CurrentGameData.ROW_GB_SIZE;
         float row_margin_size = DataCenter.Instance.CurrentGameData.ROW_MARGIN_SIZE;
         // The matrix is sized rows by columns before any AddCell call made by the visitor.
-        _cells_mat.InitWithSize(rows, rows_count);
+        _cells_mat.InitWithSize(rows, cols_count);
         // Row centres start half a row above the container origin, so row 0 sits from 0 to
         // row_num_size and later rows stack upward.
         float y = row_num_size * 0.5f;
         
         // Width counts margins only between columns, e.g. 7 columns of 1.0 with 0.1 margins gives
         // 7.0 + 0.6 = 7.6.
-        float total_width = rows_count * col_num_size + (rows_count - 1) * col_margin_size;
+        float total_width = cols_count * col_num_size + (cols_count - 1) * col_margin_size;
         float total_width_half = total_width / 2f;
         
         float start_y = y;
@@ -117,7 +116,7 @@ public class CellsRenderer
             gobj.transform.localPosition = new Vector3(0, start_y,0);
             gobj.transform.parent = _cells_container.transform;
             float num_container_local_width = 0;
-            for (int col_idx = 0; col_idx <rows_count; col_idx++) {
+            for (int col_idx = 0; col_idx <cols_count; col_idx++) {
                 // SetData also clears the last clone, so HasCell reports only on the current
                 // index.
                 visitor.SetData(gobj,row_idx,col_idx);

@@ -13,7 +13,7 @@ public class ClearAllStrategy
     private CellsRenderer _cells_renderer;
     private CellContainterTranslator _translator;
 
-    public ClearAllStrategy(Vector2 gp_width, GameObject cells_container, CellsMatrix cells_mat, CellsRenderer cells_renderer)
+    public ClearAllStrategy(Vector2 gp_size, GameObject cells_container, CellsMatrix cells_mat, CellsRenderer cells_renderer)
     {
         _cells_container = cells_container;
         _cells_mat = cells_mat;
@@ -27,7 +27,7 @@ public class ClearAllStrategy
 
         _translator.updateRowsFromBottom(DataCenter.Instance.CurrentGameData.EMPTY_ROW_FROM_BOTTOM);
 
-        _translator.UpdateGPWidth(gp_width);
+        _translator.UpdateGPSize(gp_size);
 
         _current_row = 0;
 

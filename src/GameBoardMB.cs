@@ -61,10 +61,10 @@ public class GameBoardMB : MonoBehaviour
         var bottom_left_p_norm = Camera.main.ScreenToWorldPoint(new Vector3(0,0, -Camera.main.transform.localPosition.z));
     
         var top_right_p_norm = Camera.main.ScreenToWorldPoint(new Vector3(ad_mob_size.x, ad_mob_size.y, -Camera.main.transform.localPosition.z));
-        var ad_mob_size_size = new Vector2(top_right_p_norm.x - bottom_left_p_norm.x, top_right_p_norm.y - bottom_left_p_norm.y);
+        var ad_mob_world_size = new Vector2(top_right_p_norm.x - bottom_left_p_norm.x, top_right_p_norm.y - bottom_left_p_norm.y);
         // Grows the bottom margin by the banner's world height so the board stays clear of the ad;
         // this must run before Start passes the margin to GameBoardFitter.
-        margin_from_bottom += ad_mob_size_size.y;
+        margin_from_bottom += ad_mob_world_size.y;
 
        
     }

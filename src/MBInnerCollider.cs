@@ -8,10 +8,10 @@ public class MBInnerCollider : MonoBehaviour {
 
     public GameObject main_cell;
 
-    MBNumberedTri _mb_numbered_block;
+    MBNumberedTri _mb_numbered_tri;
 
 	void Start () {
-        _mb_numbered_block = main_cell.GetComponent<MBNumberedTri>();
+        _mb_numbered_tri = main_cell.GetComponent<MBNumberedTri>();
     }
 	
 	void Update () {
@@ -20,11 +20,11 @@ public class MBInnerCollider : MonoBehaviour {
 
     void OnTriggerEnter(Collider collider )
     {
-        _mb_numbered_block.OnTriggerEnter(collider);
+        _mb_numbered_tri.OnTriggerEnter(collider);
     }
 
     void OnCollisionEnter(Collision collision)
     {
-        _mb_numbered_block.OnCollisionEnter(collision);
+        _mb_numbered_tri.OnCollisionEnter(collision);
     }
 }

@@ -9,7 +9,7 @@ public class MBMap : MonoBehaviour {
     public GameObject ScrollerContainer;
 
     private float _scroller_width;
-    private float _scroller_width_height;
+    private float _scroller_height;
     private string btn_res = "map/map_btn";
 
     /// <summary>
@@ -20,9 +20,9 @@ public class MBMap : MonoBehaviour {
         var z_axis = Scroller.transform.localPosition.z + (-Camera.main.transform.localPosition.z);
         var size = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, z_axis));
         var min_size = Camera.main.ScreenToWorldPoint(new Vector3(0, 0, z_axis));
-        var zs = Scroller.GetComponent<MBPririzoScroller>();
-        _scroller_width = zs.Width = size.x - min_size.x;
-        _scroller_width_height = zs.Height = size.y - min_size.y;
+        var scroller = Scroller.GetComponent<MBPririzoScroller>();
+        _scroller_width = scroller.Width = size.x - min_size.x;
+        _scroller_height = scroller.Height = size.y - min_size.y;
         _initBtns();
     }
 
@@ -52,7 +52,7 @@ public class MBMap : MonoBehaviour {
         float origin = horizontal_margin - row_width * 0.5f + btn_width * 0.5f;
         float x_axis = origin;
         int highestAvailableLevel = UserData.Instance.HighestAvailableLevel;
-        var zs = Scroller.GetComponent<MBPririzoScroller>();
+        var scroller = Scroller.GetComponent<MBPririzoScroller>();
         for (int i = 0; i < btns_count; i++) {
             IMapBtnClickedStrategy cur_strategy = null;
             // Only levels up to the highest unlocked one get a click handler.
@@ -67,7 +67,7 @@ public class MBMap : MonoBehaviour {
             mapBtn.UpdateV(i < highestAvailableLevel);
             // No scroll happens if the highest level is 50 or more.
             if (highestAvailableLevel == i) {
-                zs.ScrollTo(new Vector2(0, -y_axis));
+                scroller.ScrollTo(new Vector2(0, -y_axis));
             }
 
             if ((i + 1) % btn_num_of_row == 0) {

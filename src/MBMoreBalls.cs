@@ -118,11 +118,11 @@ public class MBMoreBalls : MonoBehaviour, IMBNumberedCell {
         var original_scale = CountText.transform.localScale;
         // A float DOScale sets all three axes to 1.3 × the original x. The scale runs alongside
         // the fade, so the sequence ends with the longer 3 s fade.
-        var tw1 = CountText.transform.DOScale(original_scale.x * 1.3f, 1.0f).SetEase(Ease.OutCubic);
-        var tw2 = DOTween.ToAlpha(() => _txt.color, x => _txt.color = x, 0, 3.0f).SetEase(Ease.OutCubic);
+        var scale_tween = CountText.transform.DOScale(original_scale.x * 1.3f, 1.0f).SetEase(Ease.OutCubic);
+        var fade_tween = DOTween.ToAlpha(() => _txt.color, x => _txt.color = x, 0, 3.0f).SetEase(Ease.OutCubic);
         Sequence seq = DOTween.Sequence();
-        seq.Append(tw1);
-        seq.Join(tw2);
+        seq.Append(scale_tween);
+        seq.Join(fade_tween);
         seq.OnComplete(() =>
         {
             _text_destroy_anim_end = true;

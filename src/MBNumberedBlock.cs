@@ -119,9 +119,9 @@ public class MBNumberedBlock : MonoBehaviour, IMBNumberedCell
 
         gray_block_renderer.material.color = Color.gray;
         // The flash starts solid gray and fades to transparent over 0.2 s.
-        var tw1 = gray_block_renderer.material.DOFade(0.0f, 0.2f);
+        var fade_tween = gray_block_renderer.material.DOFade(0.0f, 0.2f);
         _cur_gray_anim = DOTween.Sequence();
-        _cur_gray_anim.Append(tw1);
+        _cur_gray_anim.Append(fade_tween);
         // Cleared on completion, so the next hit finds no running flash to kill.
         _cur_gray_anim.OnComplete(() => { _cur_gray_anim = null; });
     }

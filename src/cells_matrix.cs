@@ -148,13 +148,13 @@ public class CellsMatrix
     /// <summary>
     /// Every slot starts null, so the matrix must be sized before any cell is added or read.
     /// </summary>
-    public void InitWithSize(int rows_count, int coll_count)
+    public void InitWithSize(int rows_count, int col_count)
     {
         cells_matrix = new List<List<ICellMatrix>>(rows_count);
         for (int row = 0; row < rows_count; row++)
         {
-            cells_matrix.Add(new List<ICellMatrix>(coll_count));
-            for (int coll = 0; coll < coll_count; coll++)
+            cells_matrix.Add(new List<ICellMatrix>(col_count));
+            for (int col = 0; col < col_count; col++)
             {
                 cells_matrix[row].Add(null);
             }
@@ -252,12 +252,12 @@ public class CellsMatrix
     /// Always lowers the count, even when the slot was already empty, so callers must remove only
     /// occupied cells.
     /// </summary>
-    public ICellMatrix RemoveCell(int row_idx, int coll_idx)
+    public ICellMatrix RemoveCell(int row_idx, int col_idx)
     {
-        var _p = cells_matrix[row_idx][coll_idx];
-        cells_matrix[row_idx][coll_idx] = null;
+        var removed_cell = cells_matrix[row_idx][col_idx];
+        cells_matrix[row_idx][col_idx] = null;
         _cells_count--;
-        return _p;
+        return removed_cell;
     }
 
     public void PrintDebug()

@@ -8,7 +8,7 @@ using UnityEngine;
 public interface ICellInitStartegy
 {
     void Init(int row_idx, int col_idx, MBNumberedBlock mBNumberedBlock);
-    void Init(int row_idx, int col_idx, MBNumberedTri mBNumberedBlock);
+    void Init(int row_idx, int col_idx, MBNumberedTri mBNumberedTri);
     void Init(int row_idx, int col_idx, MBMoreBalls mBMoreBalls);
     void Init(int row_idx, int col_idx, MBLaser mBLaser);
     void Init(int row_idx, int col_idx, MBPingpong mBPingpong);
@@ -27,8 +27,8 @@ static class NumberedBlockColor
         // covers 10 numbers: 23 gives ceil(2.3) = 3, so colours[2].
         var _number = Math.Min(number, MAX_NUMBER - 1);
 
-        var skill_level = MAX_NUMBER / (float)DataCenter.Instance.colors.Count;
-        var color_index = (int)Math.Ceiling(_number / skill_level);
+        var numbers_per_color = MAX_NUMBER / (float)DataCenter.Instance.colors.Count;
+        var color_index = (int)Math.Ceiling(_number / numbers_per_color);
 
         // A number of 0 or less gives index -1 and throws, so only live bricks may be coloured.
         return DataCenter.Instance.colors[color_index - 1];
@@ -100,11 +100,11 @@ public class RegularCellsStrategy : IBallHitStrategy, ICellInitStartegy
     /// </summary>
     /// <param name="row_idx"></param>
     /// <param name="col_idx"></param>
-    /// <param name="mBNumberedBlock"></param>
+    /// <param name="mBNumberedTri"></param>
     /// <param name="collision"></param>
-    public void Hit(int row_idx, int col_idx, MBNumberedTri mBNumberedBlock, Collision collision)
+    public void Hit(int row_idx, int col_idx, MBNumberedTri mBNumberedTri, Collision collision)
     {
-        _hit_brick(row_idx, col_idx, mBNumberedBlock, collision);
+        _hit_brick(row_idx, col_idx, mBNumberedTri, collision);
     }
 
 
@@ -118,11 +118,11 @@ public class RegularCellsStrategy : IBallHitStrategy, ICellInitStartegy
     /// </summary>
     /// <param name="row_idx"></param>
     /// <param name="col_idx"></param>
-    /// <param name="mBNumberedBlock"></param>
+    /// <param name="mBNumberedTri"></param>
     /// <param name="collider"></param>
-    public void Hit(int row_idx, int col_idx, MBNumberedTri mBNumberedBlock, Collider collider)
+    public void Hit(int row_idx, int col_idx, MBNumberedTri mBNumberedTri, Collider collider)
     {
-        _hit_brick(row_idx, col_idx, mBNumberedBlock, collider);
+        _hit_brick(row_idx, col_idx, mBNumberedTri, collider);
     }
 
     /// <summary>
@@ -260,9 +260,9 @@ public class RegularCellsStrategy : IBallHitStrategy, ICellInitStartegy
         _init_brick(row_idx, col_idx, mBNumberedBlock);
     }
 
-    public void Init(int row_idx, int col_idx, MBNumberedTri mBNumberedBlock)
+    public void Init(int row_idx, int col_idx, MBNumberedTri mBNumberedTri)
     {
-        _init_brick(row_idx, col_idx, mBNumberedBlock);
+        _init_brick(row_idx, col_idx, mBNumberedTri);
     }
 
     public void Init(int row_idx, int col_idx, MBMoreBalls mb_more_balls)
