@@ -161,9 +161,8 @@ public class BBSLevelHelper
 			}
 			else
 			{
-				var n_row_dict = new Dictionary<int, IBBSLevelCell>();
-				_data[row_idx] = n_row_dict;
-				row_dict = n_row_dict;
+				row_dict = new Dictionary<int, IBBSLevelCell>();
+				_data[row_idx] = row_dict;
 			}
 			// A later cell at the same row and column replaces the earlier one.
 			row_dict[col_idx] = cell;

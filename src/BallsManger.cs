@@ -62,8 +62,7 @@ public class BallsManger
         // The counter animates from the previous count to the new one, so the stored count is only
         // overwritten after the tween is built.
         var old = _balls_count;
-        var sequence_number = count;
-        var tweener = DOTween.To(() => old, x => _balls_count_txt.text = "X" + x, sequence_number, 1.0f);
+        var tweener = DOTween.To(() => old, x => _balls_count_txt.text = "X" + x, count, 1.0f);
         tweener.SetEase(Ease.OutCubic);
 
         var seq = DOTween.Sequence();
@@ -201,11 +200,7 @@ public class BallsManger
     /// </summary>
     private IEnumerator _posChecker(GameObject ball)
     {
-        var last_y = -999f;
-        var last_x = -999f;
-
         var iball = ball.GetComponent<IBall>();
-        float delta = GetBallGameBoardRadius() * 3;
 
         var rb = ball.GetComponent<Rigidbody>();
         int counter_y = 0;
@@ -262,8 +257,6 @@ public class BallsManger
                 iball.SetDirection(new Vector3(offset, sign));
             }
 
-            last_y = ball.transform.localPosition.y;
-            last_x = ball.transform.localPosition.x;
             yield return new WaitForSeconds(_BALLS_SHOOTING_INTERVAL);
         }
     }

@@ -89,10 +89,9 @@ public class CellsRenderer
         // is created below.
         NumberedBlockColor.MAX_NUMBER = level_data.GetMaxNumber();
         var visitor = new CreateGObjAndInitVisitor(_cells_mat, _ball_hit_strategy, _init_cell_strategy , _side_wall_strategy);
-        int level_rows = level_data.GetRowCount();
         // The column count is taken from game data rather than from the level.
         int cols_count = DataCenter.Instance.CurrentGameData.GP_COLS_COUNT;
-        int rows = _rows_rendered = level_rows;
+        int rows = _rows_rendered = level_data.GetRowCount();
         float col_num_size = DataCenter.Instance.CurrentGameData.COL_GB_SIZE;
         float col_margin_size = DataCenter.Instance.CurrentGameData.COL_MARGIN_SIZE;
         float row_num_size = DataCenter.Instance.CurrentGameData.ROW_GB_SIZE;
@@ -101,14 +100,13 @@ public class CellsRenderer
         _cells_mat.InitWithSize(rows, cols_count);
         // Row centres start half a row above the container origin, so row 0 sits from 0 to
         // row_num_size and later rows stack upward.
-        float y = row_num_size * 0.5f;
+        float start_y = row_num_size * 0.5f;
         
         // Width counts margins only between columns, e.g. 7 columns of 1.0 with 0.1 margins gives
         // 7.0 + 0.6 = 7.6.
         float total_width = cols_count * col_num_size + (cols_count - 1) * col_margin_size;
         float total_width_half = total_width / 2f;
-        
-        float start_y = y;
+
         for (int row_idx = 0; row_idx < rows; row_idx++) {
             var gobj = new GameObject("cells_row_" + row_idx);
             // Set before parenting, so this value is taken as a world position and Unity converts

@@ -90,8 +90,7 @@ public class DataCenter
 		// Normalizing to unity rgba format
 		for (int i = 0; i < colors.Count; i++)
 		{
-			var clr = colors[i];
-			colors[i] = NormalRgba(clr);
+			colors[i] = NormalRgba(colors[i]);
 		}
 		MORE_BALLS_COLOR = NormalRgba(MORE_BALLS_COLOR);
 		PING_PONG_COLOR = NormalRgba(PING_PONG_COLOR);

@@ -2,7 +2,6 @@ using bbs;
 using Core;
 using DG.Tweening;
 using effects;
-using DG.Tweening;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
@@ -149,8 +148,7 @@ public class GameBoardMB : MonoBehaviour
                     // set before _goBackToMap reads it.
                     new DestoryAllBoard(_cells_mat).Do();
                     GameEffects.Instance.PlayWinLevel();
-                    var enu = _magic_time_renderer.GetAnimation(FinishEndAnimation);
-                    StartCoroutine(enu);
+                    StartCoroutine(_magic_time_renderer.GetAnimation(FinishEndAnimation));
 
                 } else if (_moves == 0) {
                     GameEffects.Instance.PlayLooseLevel();

@@ -201,8 +201,7 @@ public class LBCellsCollection
 		}
 
 		public static CellData Empty() {
-			var data = new CellData (CellsItemType.NONE, 0);
-			return data;
+			return new CellData (CellsItemType.NONE, 0);
 		}
 
 		public CellsItemType Type { get; private set; }

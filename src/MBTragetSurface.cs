@@ -161,7 +161,7 @@ public class MBTragetSurface : MonoBehaviour {
 
         // If the sphere cast misses, hit keeps its default zero values and the marker falls back
         // to the clamp in _fixToMinPoint.
-        var flag = Physics.SphereCast(ray, _ball_w_radius, out hit);
+        Physics.SphereCast(ray, _ball_w_radius, out hit);
 
         // Moving out along the normal by one radius puts the marker's centre where the ball would
         // touch the surface.
@@ -179,10 +179,8 @@ public class MBTragetSurface : MonoBehaviour {
     /// </summary>
     private Vector3 _fixToMinPoint(Vector3 w_p)
     {
-        Vector3 change_p = new Vector3(w_p.x,
+        return new Vector3(w_p.x,
             Mathf.Clamp(w_p.y, _world_start_p.y + 1.0f, float.MaxValue), w_p.z);
-
-        return change_p;
     }
 
     private Vector3 _calcSurfaceEndPoint(Vector3 w_mouse_point)

@@ -50,7 +50,7 @@ public class MagicTimeRenderer
 
         for (int i=0; i<PARTI_COUNT; i++)
         {
-            var cloned = GameObject.Instantiate(_parti, _game_board.transform) as ParticleSystem;
+            var cloned = GameObject.Instantiate(_parti, _game_board.transform);
 
             int color_int = UnityEngine.Random.Range(0, DataCenter.Instance.colors.Count);
 
@@ -73,7 +73,7 @@ public class MagicTimeRenderer
             yield return new WaitForSeconds(PARTI_DELAY);
         }
 
-        yield return new WaitForSeconds(1.0f);
+        yield return new WaitForSeconds(PARTI_DURATION);
 
         if(finish_anim != null)
         {
