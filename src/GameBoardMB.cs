@@ -37,7 +37,7 @@ public class GameBoardMB : MonoBehaviour
     
     MBTragetSurface _mb_target_surface;
     BallsManger _balls_manager;
-    CellsRenderer _cells_render;
+    CellsRenderer _cells_renderer;
     CellsMatrix _cells_mat;
      
     RegularCellsStrategy _cells_strategy;
@@ -82,10 +82,10 @@ public class GameBoardMB : MonoBehaviour
         _balls_manager.UpdateBallsCount(1);
         _cells_strategy = new RegularCellsStrategy(_cells_mat, _balls_manager);
         _cells_strategy.BrickRemoved += _cells_strategy_BrickRemoved;
-        _cells_render = new CellsRenderer(cell_container, _cells_mat, _cells_strategy , _cells_strategy , new FailedTimeRenderer.WallsStrtegy());
+        _cells_renderer = new CellsRenderer(cell_container, _cells_mat, _cells_strategy , _cells_strategy , new FailedTimeRenderer.WallsStrtegy());
         
         // Render must finish before the fitters run, and before the bricks count is read below.
-        _cells_render.Render();
+        _cells_renderer.Render();
 
         _gp_board_fitter = new GPBoardScreenFitter(this.gameObject , right_wall, left_wall, top_wall, bottom_wall , target_surface ,fast_btn);
         _gp_board_fitter.StartFit();
@@ -106,7 +106,7 @@ public class GameBoardMB : MonoBehaviour
         _top_bar_wrapper.UpdateMoves(_moves);
         _top_bar_wrapper.InitBricksCount(_cells_strategy.BricksCount);
 
-        _clear_all_strategy = new ClearAllStrategy(_gp_board_fitter.GetGamePlaySize(), cell_container, _cells_mat, _cells_render);
+        _clear_all_strategy = new ClearAllStrategy(_gp_board_fitter.GetGamePlaySize(), cell_container, _cells_mat, _cells_renderer);
         GameEffects.Instance.PlayStartLevel();
         // Aiming is enabled only once the clear-all strategy's init callback fires.
         _clear_all_strategy.Init(()=> {

@@ -29,7 +29,7 @@ public class LBCellsCollection
 	public BBSLevel LevelData {get;private set;}
 
 
-	public void UpdateOrCreateCell(int row_idx, int col_idx, CellData type)
+	public void UpdateOrCreateCell(int row_idx, int col_idx, CellData cell_data)
 	{
 		Dictionary<int, CellData> row_cols;
 		var has_key = _data.TryGetValue (row_idx, out row_cols);
@@ -41,7 +41,7 @@ public class LBCellsCollection
 
 		// An existing entry is replaced, so a cell set back to NONE stays in the map and is
 		// dropped when the level is built.
-		row_cols[col_idx] = type;
+		row_cols[col_idx] = cell_data;
 	}
 
 	public CellData GetDataAtIndex(int row_idx, int col_idx)
